@@ -21,7 +21,7 @@ public class GamePlayer
         m_Out = output;
         Engine.Output = output;
         Scenes.RegisterAll();
-        Engine.Reset(Path.GetFullPath(dataDir));
+        Engine.Reset(System.IO.Path.GetFullPath(dataDir));
         SceneManager.LoadScene("LaunchPage");
         Engine.Step();
     }

@@ -98,7 +98,7 @@ public class Level5UIController : BaseUIController {
             tool.drager.enabled = true;
 
 			AudioManager.Instance.StopMusicByPath ("lv5/new/glue");
-            BasePopUp.Show<Level5FacePopup>("Leve5FacePopup");
+            BasePopUp.Show<FacePopup>("Leve5FacePopup");
         }));
     }
     /// <summary>

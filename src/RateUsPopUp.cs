@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Asks for a rating: rating opens the store page and records that rating was used, so the map
-/// stops asking; later only closes.
+/// stops asking; later is its close button.
 /// </summary>
 public class RateUsPopUp : BasePopUp
 {
@@ -12,11 +12,6 @@ public class RateUsPopUp : BasePopUp
     {
         Application.OpenURL(rateUrl);
         UnlockManager.instance.SaveRateused();
-        Close();
-    }
-
-    public void OnClickLater()
-    {
         Close();
     }
 }

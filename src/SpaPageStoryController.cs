@@ -8,7 +8,7 @@ using UnityEngine.UI;
 /// Plays the spa story animation and timed dialogue, swapping shared material textures while it
 /// runs.
 /// </summary>
-public class SpaPageStoryController : BaseView
+public class SpaPageStoryController : StoryViewController
 {
     public Material storyMat;
     private Texture m_storyTex;
@@ -55,7 +55,7 @@ public class SpaPageStoryController : BaseView
         }
     }
 
-    public IEnumerator ShowAnim()
+    public override IEnumerator ShowAnim()
     {
         // Each wait below sets when the next line starts, so the delays have to match the spoken
         // clips.

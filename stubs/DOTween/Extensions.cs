@@ -60,7 +60,7 @@ namespace DG.Tweening
         {
             Func<Vector3, Vector3, float, Vector3> mix = V3;
             if (mode == RotateMode.Fast)
-                mix = (a, b, k) => new Vector3(F(a.x, a.x + Turn(a.x, b.x), k), F(a.y, a.y + Turn(a.y, b.y), k), F(a.z, a.z + Turn(a.z, b.z), k));
+                mix = (a, b, k) => k == 1 ? b : new Vector3(a.x + Turn(a.x, b.x) * k, a.y + Turn(a.y, b.y) * k, a.z + Turn(a.z, b.z) * k);
             return Make(t, () => t.localEulerAngles, v => t.localEulerAngles = v, end, duration, mix);
         }
 
@@ -126,11 +126,8 @@ namespace DG.Tweening
         // Called once, at the end of the last loop (not when killed).
         public static T OnComplete<T>(this T t, Action action) where T : Tween { t.onComplete = action; return t; }
 
-        public static T Play<T>(this T t) where T : Tween
-        {
-            if (t != null) t.playing = true;
-            return t;
-        }
+        // Tweens play from their creation; this is for the callers that say so.
+        public static T Play<T>(this T t) where T : Tween => t;
 
         // Nothing happens on a null or dead tween.
         public static void Kill(this Tween t, bool complete = false) { t?.Stop(complete); }

@@ -20,7 +20,7 @@ namespace DG.Tweening
         double length;
         int turn;
 
-        internal Sequence() { ease = Ease.Linear; }
+        internal Sequence() { }
 
         public Sequence Append(Tween t)
         {

@@ -5,7 +5,7 @@ using UnityEngine;
 
 namespace DG.Tweening
 {
-    // One animation over time. Created playing; moved each engine frame (Engine.OnFrame) by Time.deltaTime,
+    // One animation over time. It plays from its creation (there is no pausing); it is moved each engine frame (Engine.OnFrame) by Time.deltaTime,
     // from the first frame event after its creation; a tween inside a Sequence is moved by the sequence only.
     public abstract class Tween
     {
@@ -18,7 +18,6 @@ namespace DG.Tweening
         internal Ease ease = Ease.OutQuad;
         internal Action onComplete;
         internal bool active = true;            // false once killed or finished (a nested one: killed)
-        internal bool playing = true;
         internal bool started;                  // the delay has passed and the start value is read
         internal bool complete;                 // reached the end of its last loop
         internal Sequence parent;
@@ -110,7 +109,7 @@ namespace DG.Tweening
             {
                 hooked = true;
                 Engine.OnFrame += Update;
-                Engine.OnReset += () => { foreach (Tween t in tweens) t.Deactivate(); tweens.Clear(); };
+                Engine.OnReset += () => { foreach (Tween x in tweens) x.Deactivate(); tweens.Clear(); };
             }
             tweens.Add(t);
         }
@@ -142,16 +141,19 @@ namespace DG.Tweening
             // Tweens made while this runs (in callbacks) wait for the next frame.
             foreach (Tween t in tweens.ToArray())
             {
-                if (!t.active || t.parent != null || !t.playing) continue;
+                if (!t.active || t.parent != null) continue;
                 if (t.TargetGone()) { t.Stop(false); continue; }
-                t.Step(dt);
+                try { t.Step(dt); }
+                catch (Exception e) { Engine.LogException(e); t.Stop(false); }
             }
             tweens.RemoveAll(t => !t.active || t.parent != null);
         }
 
+        // A callback that throws is reported like a throwing Update, and the tween goes on.
         internal static void Call(Action action)
         {
-            action?.Invoke();
+            try { action?.Invoke(); }
+            catch (Exception e) { Engine.LogException(e); }
         }
     }
 

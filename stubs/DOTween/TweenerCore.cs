@@ -1,6 +1,5 @@
 // Small working replacement for the tween library (DG.Tweening), written for this project: the value tweener.
 using System;
-using DG.Tweening;
 
 namespace DG.Tweening.Core
 {

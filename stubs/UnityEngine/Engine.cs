@@ -683,6 +683,9 @@ namespace UnityEngine
         public static int NameToLayer(string layerName) => layerName == "Default" ? 0 : layerName == "UI" ? 5 : -1;
     }
 
+    // A 3D collider: the game only declares fields of it.
+    public class Collider : Behaviour { }
+
     // Only reached on Android: the device's Java side is not here.
     public class AndroidJavaObject
     {

@@ -67,7 +67,7 @@ namespace UnityEngine.EventSystems
         {
             current = new EventSystem { name = "EventSystem" };
             Engine.OnInput += Dispatch;
-            Engine.OnReset += () => { press = null; clickHandlerAtPress = null; AudioListener.volume = 1f; Input.multiTouchEnabled = true; };
+            Engine.OnReset += () => { press = null; clickHandlerAtPress = null; Input.multiTouchEnabled = true; };
         }
 
         /// <summary>Whether the pointer is over a UI raycast target (the world's colliders do not count).</summary>

@@ -1,0 +1,9 @@
+/// <summary>Registers every scene and popup prefab builder with the engine stand-in.</summary>
+public static class Scenes
+{
+    public static void RegisterAll()
+    {
+        MainScenes.Register();
+        Prefabs.Register();
+    }
+}
