@@ -18,6 +18,7 @@ public class MapPageManager : GamePageManager
 
     protected override void Init()
     {
+        viewController.Init();
         uiController.Init();
     }
 

@@ -46,5 +46,5 @@ public sealed class Play
     public Play Clear() { Out.GetStringBuilder().Clear(); return this; }
 
     /// <summary>From launch to the map: the launch, the home intro, Play, the story skipped page by page.</summary>
-    public Play ToMap() => Do("wait 6", "wait 12", "tap Play", "wait 4", "wait 2", "tap Skip", "wait 3", "tap Skip", "wait 3", "tap Skip", "wait 4");
+    public Play ToMap() => Do("wait 18", "tap Play", "wait 9", "tap Skip", "wait 3", "tap Skip", "wait 3", "tap Skip", "wait 5");
 }

@@ -5,5 +5,10 @@ public static class Scenes
     {
         MainScenes.Register();
         Prefabs.Register();
+        Level1Scene.Register();
+        Level2Scene.Register();
+        Level3Scene.Register();
+        Level4Scene.Register();
+        Level5Scene.Register();
     }
 }
