@@ -106,8 +106,9 @@ public class MainTests
     [Fact]
     public void MapShowsTheSavedLevelsAndRevealsANewOneOnce()
     {
+        Play p = new Play(Save(("UnlockMapLevel", 3), ("CurrentLv", 2)));
         BasePageManager.sharedData["UnlockedMap"] = 3;
-        Play p = new Play(Save(("UnlockMapLevel", 3), ("CurrentLv", 2))).ToMap();
+        p.ToMap();
         Assert.Equal("Map/unlocked", Sprite("L1"));
         Assert.Equal("Map/current", Sprite("L2"));
         Assert.Equal("Map/unlocked", Sprite("L3"));

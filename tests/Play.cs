@@ -9,7 +9,8 @@ using Xunit;
 
 /// <summary>
 /// One run of the game in the player, with its own data folder: commands go in as typed, printed lines come out.
-/// A save can be prepared before the start, as a user's earlier play would have left it.
+/// A save can be prepared before the start, as a user's earlier play would have left it. The start resets the engine
+/// and the store and ad stand-ins, so a test's own paid call (Services.Store.SetPaid) comes after it.
 /// </summary>
 public sealed class Play
 {
@@ -26,6 +27,7 @@ public sealed class Play
             foreach (var kv in save) PlayerPrefs.SetInt(kv.Key, kv.Value);
             PlayerPrefs.Save();
         }
+        BasePageManager.sharedData.Clear();
         Player = new GamePlayer(Dir, Out);
     }
 
