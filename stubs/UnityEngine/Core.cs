@@ -112,7 +112,7 @@ namespace UnityEngine
         {
             foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
                 foreach (Type r in new[] { req.m_Type0, req.m_Type1 })
-                    if (r != null && GetComponent(r) == null) AddComponent(r);
+                    if (r != null && typeof(Component).IsAssignableFrom(r) && GetComponent(r) == null) AddComponent(r);
             if (typeof(Transform).IsAssignableFrom(type))
             {
                 if (type == typeof(RectTransform) && !(transform is RectTransform)) transform.MakeRect();

@@ -7,58 +7,38 @@ namespace UnityEngine.EventSystems
 {
     public interface IEventSystemHandler { }
     public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
-    public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
     public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
     public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
     public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
     public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
 
-    public class BaseEventData
-    {
-        public BaseEventData(EventSystem eventSystem) { }
-        public bool used { get; private set; }
-        public void Use() { used = true; }
-    }
-
     public struct RaycastResult
     {
         public GameObject gameObject;
-        public Vector3 worldPosition;
-        public Vector2 screenPosition;
-        public bool isValid { get { return gameObject != null; } }
     }
 
-    public class PointerEventData : BaseEventData
+    public class PointerEventData
     {
-        public enum InputButton { Left, Right, Middle }
-
-        public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
+        public PointerEventData(EventSystem eventSystem) { }
 
         public Vector2 position { get; set; }
-        public Vector2 delta { get; set; }
         public Vector2 pressPosition { get; set; }
-        public GameObject pointerEnter { get; set; }
-        public GameObject pointerPress { get; set; }
-        public GameObject pointerDrag { get; set; }
-        public RaycastResult pointerCurrentRaycast { get; set; }
-        public RaycastResult pointerPressRaycast { get; set; }
-        public InputButton button { get; set; }
-        public bool dragging { get; set; }
-        public bool eligibleForClick { get; set; }
-        public int clickCount { get; set; }
     }
 
     /// <summary>
     /// The one event system, fed each frame from Engine.OnInput. Raycasts: the UI graphics first (raycastTarget, active and
     /// enabled; topmost = highest Canvas.sortingOrder, then later in draw order), then the 2D colliders as Physics2D orders them.
-    /// A press goes down the handler chain from the hit object; moving over 10 px starts a drag; the release sends up, the click
-    /// (same click handler as at the press, no drag) and the end of the drag.
+    /// A press goes to the first down handler from the hit object up; moving over 10 px starts a drag (then a drag event each
+    /// frame); the release sends the click (when the click handler under it is the one found at the press and no drag began)
+    /// or the end of the drag. Only active and enabled behaviours get events.
     /// </summary>
     public class EventSystem : Object
     {
         private const float DragThreshold = 10f;
-        private static PointerEventData press;   // the pointer's data from press to release
-        private static GameObject clickHandlerAtPress;
+        // One press, from down to up: its data, the objects found at the down, and whether a drag began.
+        private static PointerEventData press;
+        private static GameObject clickTarget, dragTarget;
+        private static bool dragging;
 
         public static EventSystem current { get; private set; }
 
@@ -67,7 +47,7 @@ namespace UnityEngine.EventSystems
         {
             current = new EventSystem { name = "EventSystem" };
             Engine.OnInput += Dispatch;
-            Engine.OnReset += () => { press = null; clickHandlerAtPress = null; Input.multiTouchEnabled = true; };
+            Engine.OnReset += () => { EndPress(); Input.multiTouchEnabled = true; };
         }
 
         /// <summary>Whether the pointer is over a UI raycast target (the world's colliders do not count).</summary>
@@ -104,13 +84,11 @@ namespace UnityEngine.EventSystems
 
         private static IEnumerable<RaycastResult> Raycast(Vector2 screen)
         {
-            var ui = UiHits(screen).Select(go => new RaycastResult { gameObject = go, worldPosition = UiWorldPoint(screen), screenPosition = screen });
-            Vector3 wp = CameraWorldPoint(screen);
-            var world = Physics2D.OverlapPointAll(wp).Select(c => new RaycastResult { gameObject = c.gameObject, worldPosition = wp, screenPosition = screen });
-            return ui.Concat(world);
+            var world = Physics2D.OverlapPointAll(CameraWorldPoint(screen)).Select(c => c.gameObject);
+            return UiHits(screen).Concat(world).Select(go => new RaycastResult { gameObject = go });
         }
 
-        private static RaycastResult Topmost(Vector2 screen) { return Raycast(screen).FirstOrDefault(); }
+        private static GameObject Topmost(Vector2 screen) { return Raycast(screen).FirstOrDefault().gameObject; }
 
         /// <summary>The handlers of T on the object that the event is sent to: only active and enabled behaviours.</summary>
         private static List<T> HandlersOn<T>(GameObject go) where T : class, IEventSystemHandler
@@ -139,58 +117,47 @@ namespace UnityEngine.EventSystems
             Vector2 pos = Engine.PointerPosition;
             if (Engine.PointerDownThisFrame) Press(pos);
             if (press == null) return;
-            if (Engine.PointerPressed || Engine.PointerUpThisFrame)
-            {
-                press.delta = pos - press.position;
-                press.position = pos;
-                press.pointerCurrentRaycast = Topmost(pos);
-                press.pointerEnter = press.pointerCurrentRaycast.gameObject;
-            }
-            if (Engine.PointerUpThisFrame) Release();
+            press.position = pos;
+            if (Engine.PointerUpThisFrame) Release(pos);
             else if (Engine.PointerPressed) Drag();
         }
 
         private static void Press(Vector2 pos)
         {
             var hit = Topmost(pos);
-            var go = hit.gameObject;
-            press = new PointerEventData(current)
-            {
-                position = pos, pressPosition = pos, delta = Vector2.zero, clickCount = 1, eligibleForClick = true,
-                pointerCurrentRaycast = hit, pointerPressRaycast = hit, pointerEnter = go,
-            };
-            var down = HandlerUp<IPointerDownHandler>(go);
-            clickHandlerAtPress = HandlerUp<IPointerClickHandler>(go);
-            press.pointerPress = down ?? clickHandlerAtPress;
-            press.pointerDrag = HandlerUp<IDragHandler>(go);
+            press = new PointerEventData(current) { position = pos, pressPosition = pos };
+            var down = HandlerUp<IPointerDownHandler>(hit);
+            clickTarget = HandlerUp<IPointerClickHandler>(hit);
+            dragTarget = HandlerUp<IDragHandler>(hit);
+            dragging = false;
             if (down != null) Send<IPointerDownHandler>(down, h => h.OnPointerDown(press));
         }
 
         private static void Drag()
         {
-            if (press.pointerDrag == null) return;
-            if (!press.dragging && (press.position - press.pressPosition).magnitude > DragThreshold)
+            if (dragTarget == null) return;
+            if (!dragging && (press.position - press.pressPosition).magnitude > DragThreshold)
             {
-                press.dragging = true;
-                press.eligibleForClick = false;
-                Send<IBeginDragHandler>(press.pointerDrag, h => h.OnBeginDrag(press));
+                dragging = true;
+                Send<IBeginDragHandler>(dragTarget, h => h.OnBeginDrag(press));
             }
-            if (press.dragging) Send<IDragHandler>(press.pointerDrag, h => h.OnDrag(press));
+            if (dragging) Send<IDragHandler>(dragTarget, h => h.OnDrag(press));
         }
 
-        private static void Release()
+        private static void Release(Vector2 pos)
         {
             var data = press;
-            Send<IPointerUpHandler>(data.pointerPress, h => h.OnPointerUp(data));
-            var clickHandler = HandlerUp<IPointerClickHandler>(data.pointerCurrentRaycast.gameObject);
-            if (data.eligibleForClick && clickHandler != null && clickHandler == clickHandlerAtPress)
-                Send<IPointerClickHandler>(clickHandler, h => h.OnPointerClick(data));
-            if (data.dragging) Send<IEndDragHandler>(data.pointerDrag, h => h.OnEndDrag(data));
-            data.dragging = false;
-            data.pointerPress = null;
-            data.pointerDrag = null;
+            if (!dragging && clickTarget != null && HandlerUp<IPointerClickHandler>(Topmost(pos)) == clickTarget)
+                Send<IPointerClickHandler>(clickTarget, h => h.OnPointerClick(data));
+            if (dragging) Send<IEndDragHandler>(dragTarget, h => h.OnEndDrag(data));
+            EndPress();
+        }
+
+        private static void EndPress()
+        {
             press = null;
-            clickHandlerAtPress = null;
+            clickTarget = dragTarget = null;
+            dragging = false;
         }
     }
 }

@@ -6,7 +6,6 @@ namespace UnityEngine.Events
 {
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
-    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
     /// <summary>An event whose listeners are plain delegates, called in the order they were added.</summary>
     [Serializable]
@@ -15,10 +14,8 @@ namespace UnityEngine.Events
         private List<Delegate> listeners = new List<Delegate>();
 
         protected void Add(Delegate call) { if (call != null) listeners.Add(call); }
-        protected void Remove(Delegate call) { listeners.RemoveAll(d => d.Equals(call)); }
-        public void RemoveAllListeners() { listeners.Clear(); }
 
-        /// <summary>Listeners as they are when the call starts: ones added or removed meanwhile count from the next call.</summary>
+        /// <summary>Listeners as they are when the call starts: ones added meanwhile count from the next call.</summary>
         protected Delegate[] Snapshot() { return listeners.ToArray(); }
 
         /// <summary>For Instantiate's deep copy: a copy whose listeners on a copied object call the copy.</summary>
@@ -41,7 +38,6 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) { Add(call); }
-        public void RemoveListener(UnityAction call) { Remove(call); }
         public void Invoke() { foreach (UnityAction d in Snapshot()) d(); }
     }
 
@@ -49,15 +45,6 @@ namespace UnityEngine.Events
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) { Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { Remove(call); }
         public void Invoke(T0 arg0) { foreach (UnityAction<T0> d in Snapshot()) d(arg0); }
-    }
-
-    [Serializable]
-    public class UnityEvent<T0, T1> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0, T1> call) { Add(call); }
-        public void RemoveListener(UnityAction<T0, T1> call) { Remove(call); }
-        public void Invoke(T0 arg0, T1 arg1) { foreach (UnityAction<T0, T1> d in Snapshot()) d(arg0, arg1); }
     }
 }

@@ -8,7 +8,6 @@ namespace UnityEngine
     public abstract class Collider2D : Behaviour
     {
         public bool isTrigger { get; set; }
-        public Vector2 offset { get; set; }
         public abstract Bounds bounds { get; }
         /// <summary>Whether the world point lies inside, seen down the camera's axis (z ignored).</summary>
         public abstract bool OverlapPoint(Vector2 point);
@@ -21,7 +20,7 @@ namespace UnityEngine
         public override bool OverlapPoint(Vector2 point)
         {
             var local = transform.InverseTransformPoint(new Vector3(point.x, point.y, transform.position.z));
-            return Mathf.Abs(local.x - offset.x) <= size.x * 0.5f && Mathf.Abs(local.y - offset.y) <= size.y * 0.5f;
+            return Mathf.Abs(local.x) <= size.x * 0.5f && Mathf.Abs(local.y) <= size.y * 0.5f;
         }
 
         public override Bounds bounds
@@ -31,7 +30,7 @@ namespace UnityEngine
                 float minX = float.MaxValue, minY = float.MaxValue, maxX = float.MinValue, maxY = float.MinValue;
                 for (int i = 0; i < 4; i++)
                 {
-                    var c = transform.TransformPoint(new Vector3(offset.x + size.x * (i % 2 == 0 ? -0.5f : 0.5f), offset.y + size.y * (i < 2 ? -0.5f : 0.5f), 0f));
+                    var c = transform.TransformPoint(new Vector3(size.x * (i % 2 == 0 ? -0.5f : 0.5f), size.y * (i < 2 ? -0.5f : 0.5f), 0f));
                     minX = Mathf.Min(minX, c.x); maxX = Mathf.Max(maxX, c.x);
                     minY = Mathf.Min(minY, c.y); maxY = Mathf.Max(maxY, c.y);
                 }
@@ -43,8 +42,6 @@ namespace UnityEngine
     public struct RaycastHit2D
     {
         public Collider2D collider { get; internal set; }
-        public Vector2 point { get; internal set; }
-        public Transform transform { get { return collider != null ? collider.transform : null; } }
         public static implicit operator bool(RaycastHit2D hit) { return hit.collider != null; }
     }
 
@@ -64,7 +61,7 @@ namespace UnityEngine
         {
             if (direction != Vector2.zero && distance != 0f)
                 throw new NotSupportedException("the engine stand-in casts points only (zero direction or distance)");
-            return OverlapPointAll(origin, layerMask).Select(c => new RaycastHit2D { collider = c, point = origin }).ToArray();
+            return OverlapPointAll(origin, layerMask).Select(c => new RaycastHit2D { collider = c }).ToArray();
         }
 
         /// <summary>The topmost hit of RaycastAll, or none.</summary>
@@ -75,7 +72,7 @@ namespace UnityEngine
 
         /// <summary>Draw order for sprites with colliders: higher sortingOrder of the object's SpriteRenderer, then nearer
         /// the camera (smaller z), then later in the scene's draw order. Input is in scene draw order.</summary>
-        internal static IEnumerable<Collider2D> TopmostFirst(IEnumerable<Collider2D> inDrawOrder)
+        private static IEnumerable<Collider2D> TopmostFirst(IEnumerable<Collider2D> inDrawOrder)
         {
             return inDrawOrder.Select((c, i) => (c, i))
                 .OrderByDescending(t => { var r = t.c.GetComponent<SpriteRenderer>(); return r != null ? r.sortingOrder : 0; })

@@ -6,7 +6,6 @@ namespace UnityEngine
 {
     public enum TextureWrapMode { Repeat, Clamp }
     public enum FilterMode { Point, Bilinear }
-    public enum TextureFormat { RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
     public enum SpriteMeshType { FullRect, Tight }
 
     public class Texture : Object
@@ -23,7 +22,6 @@ namespace UnityEngine
         private Color[] pixels;
 
         public Texture2D(int width, int height) { this.width = width; this.height = height; }
-        public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain) : this(width, height) { }
 
         private Color[] Pixels { get { return pixels ?? (pixels = new Color[width * height]); } }
 
@@ -41,7 +39,6 @@ namespace UnityEngine
         {
             if (x >= 0 && y >= 0 && x < width && y < height) Pixels[y * width + x] = color;
         }
-        public Color[] GetPixels() { return (Color[])Pixels.Clone(); }
         public void SetPixels(Color[] colors)
         {
             if (colors == null || colors.Length != width * height) throw new ArgumentException("SetPixels needs width*height colours");
@@ -53,11 +50,10 @@ namespace UnityEngine
     public class Sprite : Object
     {
         private Sprite() { }
+        private Vector2 pivotPixels;   // from the rect's bottom left
+
         public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
-        public Rect textureRect { get { return rect; } }
-        /// <summary>In pixels from the rect's bottom left, as the engine gives it.</summary>
-        public Vector2 pivot { get; private set; }
+        public Rect textureRect { get; private set; }
         public float pixelsPerUnit { get; private set; }
         public bool packed { get { return false; } }
 
@@ -66,8 +62,8 @@ namespace UnityEngine
         {
             get
             {
-                var size = new Vector2(rect.width, rect.height);
-                var center = (size * 0.5f - pivot) / pixelsPerUnit;
+                var size = new Vector2(textureRect.width, textureRect.height);
+                var center = (size * 0.5f - pivotPixels) / pixelsPerUnit;
                 return new Bounds(new Vector3(center.x, center.y, 0), new Vector3(size.x / pixelsPerUnit, size.y / pixelsPerUnit, 0));
             }
         }
@@ -77,8 +73,8 @@ namespace UnityEngine
             return new Sprite
             {
                 texture = texture,
-                rect = rect,
-                pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height),
+                textureRect = rect,
+                pivotPixels = new Vector2(pivot.x * rect.width, pivot.y * rect.height),
                 pixelsPerUnit = pixelsPerUnit,
             };
         }
@@ -102,34 +98,17 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Named textures, floats and colours, as a shader would read them.</summary>
+    /// <summary>Named textures and floats, as a shader would read them.</summary>
     public class Material : Object
     {
         private readonly Dictionary<string, Texture> textures = new Dictionary<string, Texture>();
         private readonly Dictionary<string, float> floats = new Dictionary<string, float>();
-        private readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
 
-        public Shader shader { get; set; }
+        public Material(Shader shader) { }
 
-        public Material(Shader shader) { this.shader = shader; }
-        public Material(Material source)
-        {
-            shader = source.shader;
-            name = source.name;
-            textures = new Dictionary<string, Texture>(source.textures);
-            floats = new Dictionary<string, float>(source.floats);
-            colors = new Dictionary<string, Color>(source.colors);
-        }
-
-        public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
-        public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
-
+        public Texture mainTexture { get { return textures.TryGetValue("_MainTex", out var t) ? t : null; } set { SetTexture("_MainTex", value); } }
         public void SetTexture(string name, Texture value) { textures[name] = value; }
-        public Texture GetTexture(string name) { return textures.TryGetValue(name, out var t) ? t : null; }
         public void SetFloat(string name, float value) { floats[name] = value; }
-        public float GetFloat(string name) { return floats.TryGetValue(name, out var f) ? f : 0f; }
-        public void SetColor(string name, Color value) { colors[name] = value; }
-        public Color GetColor(string name) { return colors.TryGetValue(name, out var c) ? c : Color.white; }
     }
 
     public class Mesh : Object
@@ -152,7 +131,6 @@ namespace UnityEngine
     public class Renderer : Component
     {
         private Material m_material;
-        public bool enabled { get; set; } = true;
         public int sortingOrder { get; set; }
         public string sortingLayerName { get; set; } = "Default";
         /// <summary>A renderer always has a material: a default one is made on first use.</summary>
@@ -161,7 +139,6 @@ namespace UnityEngine
             get { return m_material ?? (m_material = new Material(Shader.Find("Sprites/Default"))); }
             set { m_material = value; }
         }
-        public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
     }
 
     public class MeshRenderer : Renderer { }
@@ -170,20 +147,6 @@ namespace UnityEngine
     {
         public Sprite sprite { get; set; }
         public Color color { get; set; } = Color.white;
-        public bool flipX { get; set; }
-
-        /// <summary>The sprite's box in world space (axis aligned, scaled by the transform).</summary>
-        public override Bounds bounds
-        {
-            get
-            {
-                if (sprite == null) return new Bounds(transform.position, Vector3.zero);
-                var b = sprite.bounds;
-                var s = transform.lossyScale;
-                var size = new Vector3(Mathf.Abs(b.size.x * s.x), Mathf.Abs(b.size.y * s.y), 0);
-                return new Bounds(transform.TransformPoint(b.center), size);
-            }
-        }
     }
 
     public class LineRenderer : Renderer { }

@@ -21,13 +21,13 @@ namespace UnityEngine.UI
         public Color color { get; set; } = Color.white;
         public bool raycastTarget { get; set; } = true;
         public RectTransform rectTransform { get { return transform as RectTransform; } }
-        public Canvas canvas { get { return GetComponentInParent<Canvas>(); } }
+        internal Canvas canvas { get { return GetComponentInParent<Canvas>(); } }
 
         /// <summary>Whether the pointer's world point lies inside this graphic's rectangle.</summary>
         internal bool Contains(Vector2 worldPoint)
         {
             var rt = rectTransform;
-            if (rt == null) return false;
+            if (rt == null || rt.lossyScale.x == 0 || rt.lossyScale.y == 0) return false;   // scaled to nothing: no area to hit
             var local = rt.InverseTransformPoint(new Vector3(worldPoint.x, worldPoint.y, rt.position.z));
             var r = rt.rect;
             return local.x >= r.x && local.x <= r.x + r.width && local.y >= r.y && local.y <= r.y + r.height;
@@ -45,7 +45,7 @@ namespace UnityEngine.UI
         {
             if (sprite == null || rectTransform == null) return;
             float k = 100f / sprite.pixelsPerUnit;
-            rectTransform.sizeDelta = new Vector2(sprite.rect.width * k, sprite.rect.height * k);
+            rectTransform.sizeDelta = new Vector2(sprite.textureRect.width * k, sprite.textureRect.height * k);
         }
     }
 
@@ -125,13 +125,12 @@ namespace UnityEngine.UI
                 .Where(t => t.enabled && t.group == this).ToList();
         }
 
-        public void NotifyToggleOn(Toggle toggle)
+        internal void NotifyToggleOn(Toggle toggle)
         {
             foreach (var t in Toggles()) if (t != toggle) t.isOn = false;
         }
 
-        public bool AnyTogglesOn() { return Toggles().Any(t => t.isOn); }
-        public IEnumerable<Toggle> ActiveToggles() { return Toggles().Where(t => t.isOn); }
+        internal bool AnyTogglesOn() { return Toggles().Any(t => t.isOn); }
 
         public void SetAllTogglesOff()
         {
