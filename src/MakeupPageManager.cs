@@ -45,6 +45,7 @@ public class MakeupPageManager : GamePageManager
 
     protected override void Init()
     {
+        gameViewController.StartPreLoad();
     }
 
     //广告返回回调

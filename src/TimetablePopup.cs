@@ -29,6 +29,7 @@ public class TimetablePopup : BasePopUp
 	protected override void OnStart()
 	{
 		base.OnStart();
+		MoveItemToStartSlot();
 	}
 
 	public void MoveItemToStartSlot()

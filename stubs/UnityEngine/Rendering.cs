@@ -173,6 +173,7 @@ namespace UnityEngine
         internal string playingClip;
         public bool Play() { return Play("(default)"); }
         public bool Play(string animation) { playingClip = animation; return true; }
+        public bool IsPlaying(string name) { return playingClip == name; }
     }
 }
 

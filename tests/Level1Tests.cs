@@ -1,0 +1,45 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>Job 7: level 1, getting ready for school, played in the player from the map.</summary>
+public class Level1Tests
+{
+    /// <summary>From launch to level 1 with its bar in: the map, L1, the storyboard closing by itself.</summary>
+    private static Play Level1() => new Play().ToMap().Do("tap L1", "wait 6", "wait 9.5");
+
+    private static LibraryPageManager Page => LibraryPageManager.Instance;
+
+    private static string[] AskedCereals() =>
+        Enumerable.Range(1, 3).Select(i => GamePlayer.Find("target" + i).GetComponent<Image>().sprite.name).ToArray();
+
+    /// <summary>Tool3 passes its lock with the test's own paid call; the cereal popup opens.</summary>
+    private static Play OpenBreakfast(Play p)
+    {
+        p.Do("tap Tool3", "wait 1", "tap BtnFullVersion", "wait 0.2");
+        Assert.True(p.Saw("[store] full_version unpaid"));
+        Services.Store.SetPaid("full_version");
+        return p.Do("tap BtnFullVersion", "wait 2", "tap Tool3", "wait 1.5");
+    }
+
+    [Fact]
+    public void TheLevelPlaysToTheMapLevelAndThePresent()
+    {
+        Play p = OpenBreakfast(Level1().Do("drag Tool1 mouth", "wait 5", "drag Tool2 dirtyFace 4", "wait 1"));
+        Assert.True(Page.STEP_1 && Page.STEP_2);
+        foreach (string cereal in AskedCereals()) p.Do("drag " + cereal + " bowl", "wait 3");
+        p.Do("drag milk bowl", "wait 3.5", "drag scoop bowl", "wait 5.5", "drag Tool6 mouth", "wait 2");
+        Assert.True(p.Saw("[popup-close] CerealPopup"));
+        Assert.True(Page.STEP_3);
+        p.Do("drag Tool4 hair 4", "wait 1", "drag Tool5 head", "wait 2.5", "tap band2", "tap close", "wait 3");
+        Assert.Equal(Resources.Load<Sprite>("Level1/hairband/band2"), GamePlayer.Find("hairBandSprite").GetComponent<SpriteRenderer>().sprite);
+        Assert.Equal(0, PlayerPrefs.GetInt("lv_complete_count"));
+        p.Do("drag uniformTool body", "wait 6");
+        Assert.Equal(2, PlayerPrefs.GetInt("UnlockMapLevel"));
+        Assert.Equal(1, PlayerPrefs.GetInt("lv_complete_count"));
+        Assert.True(p.Saw("[popup] PresentPopup"));
+        p.Do("tap BtnPresent", "wait 4");
+        Assert.True(p.Saw("[scene] MapPage"));
+    }
+}
