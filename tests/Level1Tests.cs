@@ -42,4 +42,50 @@ public class Level1Tests
         p.Do("tap BtnPresent", "wait 4");
         Assert.True(p.Saw("[scene] MapPage"));
     }
+
+    [Fact]
+    public void TheFaceTakes100WipesAndTheHairMoreThan100Strokes()
+    {
+        // A drag counts the frame it arrives and each frame it is held there (30 a second).
+        Play p = Level1().Do("drag Tool2 dirtyFace 3.23", "wait 0.5", "drag Tool2 dirtyFace 0", "wait 0.5");
+        Assert.Equal(0.01f, GamePlayer.Find("dirtyFace").GetComponent<SpriteRenderer>().color.a, 4);
+        Assert.False(Page.STEP_2);
+        p.Do("drag Tool2 dirtyFace 0", "wait 0.5");
+        Assert.True(Page.STEP_2);
+
+        p.Do("drag Tool4 hair 3.3", "wait 0.5");
+        Assert.False(Page.STEP_4);
+        Assert.NotNull(GamePlayer.Find("hair"));
+        p.Do("drag Tool4 hair 0", "wait 0.5");
+        Assert.True(Page.STEP_4);
+        Assert.Null(GamePlayer.Find("hair"));
+    }
+
+    [Fact]
+    public void BreakfastPoursOnlyTheThreeAskedCerealsThenMilkThenTheScoop()
+    {
+        Play p = OpenBreakfast(Level1());
+        string[] asked = AskedCereals();
+        Assert.Equal(3, asked.Distinct().Count());
+        string other = Enumerable.Range(1, 4).Select(i => "cereal" + i).Except(asked).Single();
+        p.Clear().Do("drag " + other + " bowl", "wait 3", "drag milk bowl", "wait 1");
+        Assert.False(p.Saw("[sound] lv1/new/pour_ceral"));
+
+        // Each asked cereal ticks its own picture; the praise follows the first asked one poured so far.
+        p.Do("drag " + asked[2] + " bowl", "wait 3", "drag milk bowl", "wait 1");
+        Assert.True(p.Saw("[sound] lv1/new/great"));
+        Assert.NotNull(GamePlayer.Find("target3/complete"));
+        Assert.Null(GamePlayer.Find("target1/complete"));
+        Assert.False(p.Saw("[sound] lv1/new/pour_milk"));
+        p.Do("drag " + asked[1] + " bowl", "wait 3", "drag " + asked[0] + " bowl", "wait 3");
+        Assert.True(p.Saw("[sound] lv1/new/delicious") && p.Saw("[sound] lv1/new/yummy"));
+        Assert.Equal(15, Enumerable.Range(1, 15).Count(i => GamePlayer.Find("bowlCereal" + i).GetComponent<Image>().color.a == 1));
+
+        p.Do("drag scoop bowl", "wait 1");
+        Assert.False(p.Saw("[sound] lv1/new/spoon_stir"));
+        p.Do("drag milk bowl", "wait 3.5", "drag scoop bowl", "wait 5.5");
+        Assert.True(p.Saw("[sound] lv1/new/pour_milk") && p.Saw("[popup-close] CerealPopup"));
+        Assert.NotNull(GamePlayer.Find("Tool6"));
+        Assert.Null(GamePlayer.Find("Tool3"));
+    }
 }

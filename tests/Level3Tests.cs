@@ -20,10 +20,10 @@ public class Level3Tests
         Assert.False(p.Saw("[popup] StoryBoardPopup"));
         if (!pay) return p;
         Services.Store.SetPaid("full_version");
-        p.Do("tap BtnFullVersion", "wait 9");
+        p.Do("tap BtnFullVersion", "wait 10");
         Assert.True(p.Saw("[popup-close] StoryBoardPopup"));
         if (!intro) return p;
-        p.Do("wait 43");
+        p.Do("wait 42");
         Assert.NotNull(GamePlayer.Find("DragNotice"));
         p.Do("drag bag bagTarget", "wait 16");
         Assert.Null(GamePlayer.Find("DragNotice"));
@@ -72,6 +72,7 @@ public class Level3Tests
                 Assert.False(p.Saw("[popup-close] PackBagPopup"));
                 p.Do("drag item_" + item + (item < 4 ? " SchoolBag" : " Basket"), "wait 1.2");
             }
+            p.Do("wait 2");
             Assert.True(p.Saw("[popup-close] PackBagPopup"));
             Assert.Equal(3, Steps().Count(s => s));
         }

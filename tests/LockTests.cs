@@ -35,6 +35,24 @@ public class LockTests
     }
 
     [Fact]
+    public void AllContentUnlocksOnlyTheDecorationsAndTheFullVersionTool3Too()
+    {
+        Play p = Map(1).Do("tap L1", "wait 15", "tap Tool3", "wait 1", "tap BtnPack", "tap BtnClose", "wait 3", "drag Tool5 head", "wait 3", "tap band4", "wait 1");
+        Assert.True(p.Saw("[store] all_level unpaid"));
+        Assert.NotNull(GamePlayer.Find("band4/lock"));
+        Store.SetPaid("all_content");
+        p.Do("tap BtnPack", "wait 3");
+        Assert.Null(GamePlayer.Find("band4/lock"));
+        p.Do("tap close", "wait 3", "tap Tool3", "wait 1");
+        Assert.NotNull(GamePlayer.Find("Tool3/lock"));
+        Store.SetPaid("full_version");
+        p.Do("tap BtnFullVersion", "wait 3", "tap Tool3", "wait 1");
+        Assert.Null(GamePlayer.Find("Tool3/lock"));
+        Assert.True(p.Saw("[popup] CerealPopup"));
+        Assert.Equal(3, p.Count("[popup] IapPopUp"));
+    }
+
+    [Fact]
     public void AVideoOpensTheSceneLockOrALockedToolForADay()
     {
         Play p = Map(5);

@@ -39,33 +39,35 @@ public static class Level3Scene
         MakeupGameViewController view = B.Go("gameView").AddComponent<MakeupGameViewController>();
         page.gameViewController = view;
         Transform girl = page.bigChractor = Hidden(B.Go("bigChractor", view.transform).transform);
-        view.bHair1 = B.Spr("bHair1", girl, 0.7f, 2.6f).gameObject;
-        view.bHair2 = Hidden(B.Spr("bHair2", girl, 0.7f, 2.6f).transform).gameObject;
-        view.bHair3 = Hidden(B.Spr("bHair3", girl, 0.7f, 2.6f).transform).gameObject;
-        view.fHair1 = B.Spr("fHair1", girl, 0.7f, 2.9f).gameObject;
-        view.fHair2 = Hidden(B.Spr("fHair2", girl, 0.7f, 2.9f).transform).gameObject;
-        view.fHair3 = Hidden(B.Spr("fHair3", girl, 0.7f, 2.9f).transform).gameObject;
-        view.CloseEyeHideObj = new[] { B.Spr("eyes", girl, 0.7f, 1.5f).gameObject };
-        view.CloseEye = Hidden(B.Spr("CloseEye", girl, 0.7f, 1.5f).transform);
-        view.leftEyeShadow = B.Spr("leftEyeShadow", girl, 0.1f, 1.6f);
-        view.rightEyeshadow = B.Spr("rightEyeshadow", girl, 1.3f, 1.6f);
-        view.leftEyelash = B.Spr("leftEyelash", girl, 0.1f, 1.75f);
-        view.rightEyelash = B.Spr("rightEyelash", girl, 1.3f, 1.75f);
-        view.leftSticker = B.Spr("leftSticker", girl, 0, 1.3f);
-        view.rightSticker = B.Spr("rightSticker", girl, 1.4f, 1.3f);
+        GameObject Part(string name, float x, float y, bool shown = true) => Hidden(B.Spr(name, girl, x, y).transform, shown).gameObject;
+        SpriteRenderer Spr(string name, float x, float y) => B.Spr(name, girl, x, y);
+        view.bHair1 = Part("bHair1", 0.7f, 2.6f);
+        view.bHair2 = Part("bHair2", 0.7f, 2.6f, false);
+        view.bHair3 = Part("bHair3", 0.7f, 2.6f, false);
+        view.fHair1 = Part("fHair1", 0.7f, 2.9f);
+        view.fHair2 = Part("fHair2", 0.7f, 2.9f, false);
+        view.fHair3 = Part("fHair3", 0.7f, 2.9f, false);
+        view.CloseEyeHideObj = new[] { Part("eyes", 0.7f, 1.5f) };
+        view.CloseEye = Part("CloseEye", 0.7f, 1.5f, false).transform;
+        view.leftEyeShadow = Spr("leftEyeShadow", 0.1f, 1.6f);
+        view.rightEyeshadow = Spr("rightEyeshadow", 1.3f, 1.6f);
+        view.leftEyelash = Spr("leftEyelash", 0.1f, 1.75f);
+        view.rightEyelash = Spr("rightEyelash", 1.3f, 1.75f);
+        view.leftSticker = Spr("leftSticker", 0, 1.3f);
+        view.rightSticker = Spr("rightSticker", 1.4f, 1.3f);
         view.eyeLashLPos = Row(3, 0.1f, 1.75f);
         view.eyeLashRPos = Row(3, 1.3f, 1.75f);
         view.eyeStickLPos = Row(3, 0, 1.3f);
         view.eyeStickRPos = Row(3, 1.4f, 1.3f);
         view.eyeContainer = B.Go("eyeContainer", girl).transform;
         view.eyeContainer.localPosition = new Vector3(0.7f, 1.5f, 0);
-        view.blusher = B.Spr("blusher", girl, 0.7f, 1);
-        view.mouthLight = B.Spr("mouthLight", girl, 0.74f, 0.6f);
-        view.mouthSticker = B.Spr("mouthSticker", girl, 1.1f, 0.5f);
+        view.blusher = Spr("blusher", 0.7f, 1);
+        view.mouthLight = Spr("mouthLight", 0.74f, 0.6f);
+        view.mouthSticker = Spr("mouthSticker", 1.1f, 0.5f);
         view.mouthContainer = B.Go("mouthContainer", girl).transform;
         view.mouthContainer.localPosition = new Vector3(0.74f, 0.54f, 0);
         // The lips' canvas: the lipstick scribbles on it until the four points along the lips are covered.
-        view.lipstickCanvas = B.Spr("lipstickCanvas", girl, 0.74f, 0.54f).gameObject.AddComponent<RenderTexturePainter>();
+        view.lipstickCanvas = Spr("lipstickCanvas", 0.74f, 0.54f).gameObject.AddComponent<RenderTexturePainter>();
         view.lipstickCanvas.transform.localScale = new Vector3(1.2f, 0.5f, 1);
         ScribbleCheckData check = B.Add<ScribbleCheckData>(view.lipstickCanvas);
         check.checkPoints.AddRange(new[] { new Vector2(-0.4f, 0), new Vector2(-0.15f, 0), new Vector2(0.15f, 0), new Vector2(0.4f, 0) });
@@ -82,9 +84,9 @@ public static class Level3Scene
         MakeupUIController ui = canvas.gameObject.AddComponent<MakeupUIController>();
         page.uiController = ui;
         page.talk = Level4Scene.Talk(canvas);
-        ui.faceColor = B.Spr("faceColor", girl, 0.7f, 1.2f).gameObject;
+        ui.faceColor = Part("faceColor", 0.7f, 1.2f);
         ui.faceColor.GetComponent<SpriteRenderer>().color = new Color(1, 1, 1, 0);
-        ui.FaceNotice = Hidden(B.Spr("FaceNotice", girl, 2.5f, 1).transform).gameObject;
+        ui.FaceNotice = Part("FaceNotice", 2.5f, 1, false);
         ui.movePos = new[] { new Vector3(900, 120, 0), new Vector3(990, 100, 0), new Vector3(900, 80, 0), new Vector3(990, 60, 0) };
 
         // The bar: child 0 its background, Tool1..Tool6 slide in (Tool6 takes Tool4's place after the blusher popup).
@@ -134,9 +136,9 @@ public static class Level3Scene
         MainScenes.Anchored(bagButton.transform, 1, 0, -100, 100);
     }
 
-    private static T Hidden<T>(T t) where T : Transform
+    private static T Hidden<T>(T t, bool shown = false) where T : Transform
     {
-        t.gameObject.SetActive(false);
+        t.gameObject.SetActive(shown);
         return t;
     }
 
