@@ -41,6 +41,7 @@ public class Level1Tests
         Assert.True(p.Saw("[popup] PresentPopup"));
         p.Do("tap BtnPresent", "wait 4");
         Assert.True(p.Saw("[scene] MapPage"));
+        Assert.DoesNotContain(p.Lines, l => l.Contains(": refused") || l.StartsWith("[error]"));
     }
 
     [Fact]

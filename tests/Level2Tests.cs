@@ -35,6 +35,7 @@ public class Level2Tests
         Assert.True(p.Saw("[popup] PresentPopup"));
         p.Do("tap BtnPresent", "wait 4");
         Assert.True(p.Saw("[scene] MapPage"));
+        Assert.DoesNotContain(p.Lines, l => l.Contains(": refused") || l.StartsWith("[error]"));
     }
 
     [Fact]
@@ -49,12 +50,11 @@ public class Level2Tests
         p.Do("drag chip3 slot3", "drag chip4 slot4");
         Assert.Equal("4 / 5", progress.text);
         Assert.False(Page.STEP_3);
-        p.Do("drag chip5 slot5", "wait 1.3");
+        Assert.NotNull(GamePlayer.Find("timetable"));
+        p.Do("drag chip5 slot5", "wait 1.5");
         Assert.Equal("5 / 5", progress.text);
         Assert.True(Page.STEP_3);
         Assert.True(p.Saw("[popup-close] TimetablePopup"));
-        Assert.NotNull(GamePlayer.Find("timetable"));
-        p.Do("wait 0.5");
         Assert.Null(GamePlayer.Find("timetable"));
     }
 

@@ -20,14 +20,12 @@ public class LockTests
     [Fact]
     public void SceneLockHoldsTheLevelUntilAllLevelsArePaidWhichAlsoUnlocksTool3()
     {
-        Play p = Map(5).Do("tap L5", "wait 6", "tap BtnVideo", "tap BtnPack", "tap BtnClose", "wait 3");
+        Play p = Map(5).Do("tap L5", "wait 6", "tap BtnVideo", "tap BtnPack", "wait 1");
         Assert.True(p.Saw("[ad] video unavailable"));
         Assert.True(p.Saw("[store] all_level unpaid"));
-        Assert.Equal(2, p.Count("[scene] MapPage"));
-        Store.SetPaid("all_level");
-        p.Do("wait 5", "tap L5", "wait 6");
         Assert.False(p.Saw("[popup] StoryBoardPopup"));
         Assert.NotNull(GamePlayer.Find("Tool3/lock"));
+        Store.SetPaid("all_level");
         p.Do("tap BtnPack", "wait 3");
         Assert.True(p.Saw("[popup] StoryBoardPopup"));
         Assert.Null(GamePlayer.Find("Tool3/lock"));

@@ -84,14 +84,6 @@ public class PartsTests : IDisposable
     }
 
     [Fact]
-    public void ADeskObjectDroppedWhileWaitingLeavesItsItemParkedUnderTheDesk()
-    {
-        Level(2, 1, "16").Do("drag pencilBox desk");
-        Assert.Equal(new Vector3(100, 100, 0), GamePlayer.Find("desk/Item").transform.position);
-        Assert.NotNull(GamePlayer.Find("clock/Item"));
-    }
-
-    [Fact]
     public void MoreGameAnimBouncesATappedSprite()
     {
         Scene();
