@@ -14,11 +14,14 @@ public class Level1Tests
     private static string[] AskedCereals() =>
         Enumerable.Range(1, 3).Select(i => GamePlayer.Find("target" + i).GetComponent<Image>().sprite.name).ToArray();
 
-    /// <summary>Tool3 passes its lock with the test's own paid call; the cereal popup opens.</summary>
+    /// <summary>Tool3 asks for the purchase and stays locked unpaid; the test's own paid call unlocks it and the cereal
+    /// popup opens.</summary>
     private static Play OpenBreakfast(Play p)
     {
-        p.Do("tap Tool3", "wait 1", "tap BtnFullVersion", "wait 0.2");
+        p.Do("tap Tool3", "wait 1", "tap BtnFullVersion", "tap BtnClose", "wait 1.5", "tap Tool3", "wait 1");
         Assert.True(p.Saw("[store] full_version unpaid"));
+        Assert.Equal(2, p.Count("[popup] IapPopUp"));
+        Assert.False(p.Saw("[popup] CerealPopup"));
         Services.Store.SetPaid("full_version");
         return p.Do("tap BtnFullVersion", "wait 2", "tap Tool3", "wait 1.5");
     }
@@ -32,7 +35,9 @@ public class Level1Tests
         p.Do("drag milk bowl", "wait 3.5", "drag scoop bowl", "wait 5.5", "drag Tool6 mouth", "wait 2");
         Assert.True(p.Saw("[popup-close] CerealPopup"));
         Assert.True(Page.STEP_3);
-        p.Do("drag Tool4 hair 4", "wait 1", "drag Tool5 head", "wait 2.5", "tap band2", "tap close", "wait 3");
+        p.Do("drag Tool4 hair 4", "wait 1", "drag Tool5 head", "wait 2.5", "tap band2", "tap close", "wait 3", "tap Progress", "wait 1");
+        Assert.All(Enumerable.Range(1, 5), i => Assert.NotNull(GamePlayer.Find("check" + i)));
+        p.Do("tap BtnClose", "wait 1.5");
         Assert.Equal(Resources.Load<Sprite>("Level1/hairband/band2"), GamePlayer.Find("hairBandSprite").GetComponent<SpriteRenderer>().sprite);
         Assert.Equal(0, PlayerPrefs.GetInt("lv_complete_count"));
         p.Do("drag uniformTool body", "wait 6");
@@ -40,7 +45,7 @@ public class Level1Tests
         Assert.Equal(1, PlayerPrefs.GetInt("lv_complete_count"));
         Assert.True(p.Saw("[popup] PresentPopup"));
         p.Do("tap BtnPresent", "wait 4");
-        Assert.True(p.Saw("[scene] MapPage"));
+        Assert.Equal(2, p.Count("[scene] MapPage"));
         Assert.DoesNotContain(p.Lines, l => l.Contains(": refused") || l.StartsWith("[error]"));
     }
 

@@ -31,10 +31,10 @@ public class Level2Tests
         p.Do("drag Tool5 Bonnie", "wait 36", "tap close", "wait 1");
         Assert.Equal(3, PlayerPrefs.GetInt("UnlockMapLevel"));
         Assert.Equal(1, PlayerPrefs.GetInt("lv_complete_count"));
-        p.Do("wait 3");
+        p.Do("wait 3.5");
         Assert.True(p.Saw("[popup] PresentPopup"));
         p.Do("tap BtnPresent", "wait 4");
-        Assert.True(p.Saw("[scene] MapPage"));
+        Assert.Equal(2, p.Count("[scene] MapPage"));
         Assert.DoesNotContain(p.Lines, l => l.Contains(": refused") || l.StartsWith("[error]"));
     }
 
@@ -91,8 +91,10 @@ public class Level2Tests
         p.Do("drag paperPlane Bonnie", "wait 8");
         Assert.True(Page.STEP_4);
         Assert.False(p.Saw("[popup] PresentPopup"));
-        // A desk object let go while waiting leaves its item parked off screen under the desk.
+        // A desk object let go while waiting leaves its item parked off screen under the desk; its next drag has none.
         p.Do("drag clock tool1target", "wait 1");
         Assert.Equal(new Vector3(100, 100, 0), GamePlayer.Find("desk/Item").transform.position);
+        p.Do("drag clock tool1target", "wait 1");
+        Assert.DoesNotContain(p.Lines, l => l.StartsWith("[error]"));
     }
 }

@@ -45,7 +45,6 @@ public static class Level2Scene
         game.m_AnimatorPlane = B.Spr("planeFly", view).gameObject.AddComponent<Animator>();
         game.m_AnimatorLoveLetter = B.Spr("loveLetter", view).gameObject.AddComponent<Animator>();
         game.BlackMask = B.Spr("BlackMask", view).gameObject;
-        game.BlackMask.transform.localScale = new Vector3(19.2f, 10.8f, 1);
         game.m_AnimatorPlane.gameObject.SetActive(false);
         game.m_AnimatorLoveLetter.gameObject.SetActive(false);
         game.BlackMask.SetActive(false);
@@ -81,7 +80,7 @@ public static class Level2Scene
         Level1Scene.BarTool("Tool2", bar, 140, desk).onEnter.AddListener(ui.Tool2Conllider);
         CollisionTriggerTool tool3 = Level1Scene.BarTool("Tool3", bar, 0, bonnieBox);
         tool3.onEnter.AddListener(ui.Tool3Collision);
-        tool3.onClick.AddListener(game.OnTool3Click);
+        tool3.onClick.AddListener(game.OnTool3Click); // tapped, the classroom's handler opens the timetable too
         Level1Scene.Lock(tool3, IapPopUp.IapShopType.Full_Level, "lv2_tool3");
         Level1Scene.BarTool("Tool4", bar, -140, bonnieBox).onEnter.AddListener(ui.Tool4Collision);
         Level1Scene.BarTool("Tool5", bar, -280, bonnieBox).onEnter.AddListener(ui.Tool5Start);

@@ -29,7 +29,6 @@ namespace UnityEngine
         internal static string s_DataDir = Path.Combine(Directory.GetCurrentDirectory(), "data");
         internal static string s_ActiveScene = "";
         private static string s_PendingScene;
-        private static AsyncOperation s_PendingOp;
         private static int s_BuildDepth, s_AssetDepth;
         private static bool s_EndPhase;
 
@@ -56,7 +55,7 @@ namespace UnityEngine
             foreach (GameObject g in s_Roots.ToArray()) MarkDestroyed(g);
             s_Roots.Clear(); s_Behaviours.Clear(); s_Coroutines.Clear(); s_Invokes.Clear(); s_Destroys.Clear();
             s_Assets.Clear(); s_Placeholders.Clear(); Errors.Clear();
-            s_Time = 0; s_Frame = 0; s_PendingScene = null; s_PendingOp = null; s_ActiveScene = ""; s_BuildDepth = s_AssetDepth = 0;
+            s_Time = 0; s_Frame = 0; s_PendingScene = null; s_ActiveScene = ""; s_BuildDepth = s_AssetDepth = 0;
             PointerPressed = s_NextPressed = PointerDownThisFrame = PointerUpThisFrame = false;
             s_NextKeys.Clear(); KeysDownThisFrame = new HashSet<KeyCode>();
             Time.timeScale = 1f;
@@ -131,12 +130,11 @@ namespace UnityEngine
         }
 
         // ---- scenes and prefabs
-        internal static void RequestScene(string name, AsyncOperation op) { s_PendingScene = name; s_PendingOp = op; }
+        internal static void RequestScene(string name) => s_PendingScene = name;
         private static void LoadPendingScene()
         {
             string name = s_PendingScene;
-            AsyncOperation op = s_PendingOp;
-            s_PendingScene = null; s_PendingOp = null;
+            s_PendingScene = null;
             foreach (GameObject g in s_Roots.ToArray()) if (!g.m_DontDestroy) DestroyNow(g);
             s_ActiveScene = name;
             Print("scene", name);
@@ -147,7 +145,6 @@ namespace UnityEngine
                 finally { s_BuildDepth--; }
                 foreach (GameObject g in s_Roots.ToArray()) if (!g.m_DontDestroy) Activate(g);
             }
-            if (op != null) op.m_Done = true;
         }
 
         internal static GameObject LoadPrefabAsset(string name)
@@ -270,7 +267,6 @@ namespace UnityEngine
         }
         internal static void AddRoot(GameObject g) { if (!g.m_IsAsset && !s_Roots.Contains(g)) s_Roots.Add(g); }
         internal static void RemoveRoot(GameObject g) => s_Roots.Remove(g);
-        internal static int RootIndex(GameObject g) => s_Roots.IndexOf(g);
 
         public static IEnumerable<GameObject> AllActiveInOrder()
         {
@@ -459,8 +455,6 @@ namespace UnityEngine
         }
 
         internal static void AddInvoke(MonoBehaviour owner, string method, float time, float repeat) => s_Invokes.Add((owner, method, s_Time + time, repeat));
-        internal static void CancelInvoke(MonoBehaviour owner, string method) => s_Invokes.RemoveAll(i => i.owner == owner && (method == null || i.method == method));
-        internal static bool IsInvoking(MonoBehaviour owner, string method) => s_Invokes.Any(i => i.owner == owner && i.method == method);
         private static void RunInvokes()
         {
             foreach (var inv in s_Invokes.ToArray())
@@ -498,24 +492,11 @@ namespace UnityEngine
         public bool MoveNext() => keepWaiting;
         public void Reset() { }
     }
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        private readonly Func<bool> m_Predicate;
-        public WaitUntil(Func<bool> predicate) { m_Predicate = predicate; }
-        public override bool keepWaiting => !m_Predicate();
-    }
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        private readonly Func<bool> m_Predicate;
-        public WaitWhile(Func<bool> predicate) { m_Predicate = predicate; }
-        public override bool keepWaiting => m_Predicate();
-    }
     public class AsyncOperation : YieldInstruction
     {
         internal bool m_Done;
         public bool isDone => m_Done;
         public float progress => m_Done ? 1f : 0f;
-        public bool allowSceneActivation = true;
     }
     public sealed class ResourceRequest : AsyncOperation
     {
@@ -527,19 +508,13 @@ namespace UnityEngine
     {
         public static float timeScale = 1f;
         public static float deltaTime => Engine.FrameTime * timeScale;
-        public static float unscaledDeltaTime => Engine.FrameTime;
         public static float time => (float)Engine.s_Time;
-        public static float unscaledTime => (float)Engine.s_Time;
-        public static float realtimeSinceStartup => (float)Engine.s_Time;
         public static int frameCount => Engine.s_Frame;
     }
 
     public static class Debug
     {
         public static void Log(object message) => Engine.Print("log", message?.ToString() ?? "Null");
-        public static void LogWarning(object message) => Log(message);
-        public static void LogError(object message) => Log(message);
-        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
         public static void LogException(Exception e) => Engine.LogException(e);
     }
 
@@ -551,9 +526,7 @@ namespace UnityEngine
         public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
         public static int targetFrameRate = -1;
         public static bool isPlaying => true;
-        public static bool isMobilePlatform => false;
         public static string streamingAssetsPath => Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
-        public static string persistentDataPath => Engine.s_DataDir;
         public static NetworkReachability internetReachability => NetworkReachability.NotReachable;
         public static void OpenURL(string url) => Engine.Print("url", url);
         public static void Quit() { PlayerPrefs.Save(); Engine.Print("quit", null); }
@@ -565,14 +538,9 @@ namespace UnityEngine
         private static string FilePath => Path.Combine(Engine.s_DataDir, "PlayerPrefs.txt");
 
         public static int GetInt(string key, int defaultValue = 0) => s_Values.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0) => s_Values.TryGetValue(key, out object v) && v is float f ? f : defaultValue;
-        public static string GetString(string key, string defaultValue = "") => s_Values.TryGetValue(key, out object v) && v is string s ? s : defaultValue;
         public static void SetInt(string key, int value) => s_Values[key] = value;
         public static void SetFloat(string key, float value) => s_Values[key] = value;
-        public static void SetString(string key, string value) => s_Values[key] = value;
         public static bool HasKey(string key) => s_Values.ContainsKey(key);
-        public static void DeleteKey(string key) => s_Values.Remove(key);
-        public static void DeleteAll() => s_Values.Clear();
 
         // One line a key: type letter, key and value, tab-separated with tabs and newlines escaped.
         public static void Save()
@@ -616,7 +584,6 @@ namespace UnityEngine
             if (one != null) one.name = Path.GetFileName(path) + "_0";
             return one == null ? new T[0] : new[] { one };
         }
-        public static void UnloadUnusedAssets() { }
 
         // The game's art and sounds are not here: every other path gives a blank placeholder named after it.
         internal static Object Placeholder(string path, Type type)
@@ -659,7 +626,6 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
-        public bool orthographic = true;
         public float orthographicSize = 5.4f;
         public static Camera main => Engine.AllActiveInOrder().Select(g => g.GetComponent<Camera>()).FirstOrDefault(c => c != null && c.enabled);
         private float PixelsPerUnit => Screen.height / (2f * orthographicSize);
@@ -701,13 +667,7 @@ namespace UnityEngine
         }
         public static class SceneManager
         {
-            public static void LoadScene(string sceneName) => Engine.RequestScene(sceneName, null);
-            public static AsyncOperation LoadSceneAsync(string sceneName)
-            {
-                AsyncOperation op = new AsyncOperation();
-                Engine.RequestScene(sceneName, op);
-                return op;
-            }
+            public static void LoadScene(string sceneName) => Engine.RequestScene(sceneName);
             public static Scene GetActiveScene() => new Scene();
         }
     }
