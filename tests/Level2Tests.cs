@@ -41,8 +41,7 @@ public class Level2Tests
     [Fact]
     public void TheTimetableCountsEachChipOnItsOwnSlotOnce()
     {
-        Play p = Level2().Do("tap Tool3", "wait 3", "drag chip1 slot2");
-        Assert.Null(GamePlayer.Find("Tool3"));
+        Play p = Level2().Do("drag Tool3 Bonnie", "wait 3", "drag chip1 slot2");
         Text progress = GamePlayer.Find("progress").GetComponent<Text>();
         Assert.Equal("0 / 5", progress.text);
         p.Do("wait 0.5", "drag chip1 slot1", "drag chip1 slot1", "drag chip2 slot2");
@@ -94,5 +93,9 @@ public class Level2Tests
         // A desk object let go while waiting leaves its item parked off screen under the desk.
         p.Do("drag clock tool1target", "wait 1");
         Assert.Equal(new Vector3(100, 100, 0), GamePlayer.Find("desk/Item").transform.position);
+        // The poster timetable, tapped, opens the timetable popup from where it hung.
+        p.Do("tap timetable", "wait 1");
+        Assert.True(p.Saw("[popup] TimetablePopup"));
+        Assert.Null(GamePlayer.Find("timetable"));
     }
 }

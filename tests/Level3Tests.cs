@@ -57,7 +57,7 @@ public class Level3Tests
             new[] { "drag Tool2 eyeZone", "wait 4", "tap BtnClose", "wait 3" },
             new[] { "drag Tool3 mouthP0", "drag Tool3 mouthP3", "wait 1" },
             new[] { "drag Tool4 face", "wait 4", "drag ball0 box", "wait 2", "drag ball1 box", "wait 2", "drag ball2 box", "wait 7", "drag Tool6 face", "wait 5" },
-            new[] { "drag Tool5 mouthZone", "wait 5", "tap Lipstick", "wait 2", "tap BtnClose", "wait 3" },
+            new[] { "drag Tool5 mouthZone", "wait 5", "tap mouth_1", "tap BtnBack", "wait 3", "drag Tool8 face", "wait 5", "tap BtnBack", "wait 3" },
         };
         for (int i = 0; i < 5; i++)
         {

@@ -30,7 +30,8 @@ public static class Level2Scene
         game.m_Desk = desk.transform;
         Collider2D notebookSpot = Level1Scene.Target("tool1target", view, -3.5f, -2.2f, 1, 1);
 
-        game.m_Timetable = B.Spr("timetable", view, -3.5f, 2.5f).transform;
+        game.m_Timetable = B.Spr("timetable", view, -3.5f, 2.5f, true).transform;
+        Level1Scene.Tool(game.m_Timetable.gameObject).onClick.AddListener(game.OnTool3Click);
 
         game.RubishPaticlePos = new[] { new Vector3(0.5f, -4.6f, 0), new Vector3(4.5f, -4.4f, 0), new Vector3(6f, -3.8f, 0) };
         Collider2D[] rubbish = new Collider2D[3];
@@ -80,7 +81,6 @@ public static class Level2Scene
         Level1Scene.BarTool("Tool2", bar, 140, desk).onEnter.AddListener(ui.Tool2Conllider);
         CollisionTriggerTool tool3 = Level1Scene.BarTool("Tool3", bar, 0, bonnieBox);
         tool3.onEnter.AddListener(ui.Tool3Collision);
-        tool3.onClick.AddListener(game.OnTool3Click); // tapped, the classroom's handler opens the timetable too
         Level1Scene.Lock(tool3, IapPopUp.IapShopType.Full_Level, "lv2_tool3");
         Level1Scene.BarTool("Tool4", bar, -140, bonnieBox).onEnter.AddListener(ui.Tool4Collision);
         Level1Scene.BarTool("Tool5", bar, -280, bonnieBox).onEnter.AddListener(ui.Tool5Start);

@@ -117,9 +117,6 @@ public static class Level3Scene
         ui.blusherIcons = Icons("blusherIcons", canvas, true, "blusher_", 0, 4, (go, i) => view.ChangeBlusher(go), "level3_blusher");
         view.eyelash = Icons("eyelash", canvas, true, "eyelash_", 0, 3, (go, i) => view.OnClickEyelash(i));
         view.mouseColor = Icons("mouseColor", canvas, true, "mouth_", 0, 3, (go, i) => view.ChangeBlusher(go));
-        // No line of the game opens the lipstick popup; the mouth-colour bar offers it.
-        Button lips = B.Btn("Lipstick", view.mouseColor, 0, -260, null, 100, 100);
-        lips.onClick.AddListener(() => BasePopUp.Show<MakeupLisptickPopupController>("MakeupLisptickPopup", lips.transform));
         view.eyelash.gameObject.SetActive(false);
         view.mouseColor.gameObject.SetActive(false);
 
