@@ -157,7 +157,7 @@ namespace UnityEngine
             return s_Assets[name] = a;
         }
 
-        internal static Object Clone(Object original, Transform src, Transform parent, bool worldStays, Vector3? pos, Quaternion? rot)
+        internal static Object Clone(Object original, Transform src)
         {
             GameObject s = src.gameObject, copy;
             Dictionary<object, object> map = new Dictionary<object, object>();
@@ -176,16 +176,10 @@ namespace UnityEngine
                     copy = CopyTree(s, map);
                     foreach (object c in map.Values) if (c is Component comp && !(c is Transform)) RemapFields(comp, map);
                     copy.name = s.name + "(Clone)";
-                    if (parent == null || worldStays)
-                    {
-                        copy.transform.localPosition = src.position;
-                        copy.transform.localRotation = src.rotation;
-                        copy.transform.localScale = src.lossyScale;
-                    }
+                    copy.transform.localPosition = src.position;
+                    copy.transform.localRotation = src.rotation;
+                    copy.transform.localScale = src.lossyScale;
                 }
-                if (parent != null) copy.transform.SetParent(parent, worldStays && !s.m_IsAsset);
-                if (pos.HasValue) copy.transform.position = pos.Value;
-                if (rot.HasValue) copy.transform.rotation = rot.Value;
             }
             finally { s_BuildDepth--; }
             if (copy.m_Popup) Print("popup", copy.m_PrefabName);
@@ -496,7 +490,6 @@ namespace UnityEngine
     {
         internal bool m_Done;
         public bool isDone => m_Done;
-        public float progress => m_Done ? 1f : 0f;
     }
     public sealed class ResourceRequest : AsyncOperation
     {
@@ -515,7 +508,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => Engine.Print("log", message?.ToString() ?? "Null");
-        public static void LogException(Exception e) => Engine.LogException(e);
     }
 
     public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor, IPhonePlayer, Android, LinuxPlayer, LinuxEditor }
@@ -525,7 +517,6 @@ namespace UnityEngine
     {
         public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
         public static int targetFrameRate = -1;
-        public static bool isPlaying => true;
         public static string streamingAssetsPath => Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
         public static NetworkReachability internetReachability => NetworkReachability.NotReachable;
         public static void OpenURL(string url) => Engine.Print("url", url);
@@ -534,21 +525,18 @@ namespace UnityEngine
 
     public static class PlayerPrefs
     {
-        private static readonly Dictionary<string, object> s_Values = new Dictionary<string, object>();
+        private static readonly Dictionary<string, int> s_Values = new Dictionary<string, int>();
         private static string FilePath => Path.Combine(Engine.s_DataDir, "PlayerPrefs.txt");
 
-        public static int GetInt(string key, int defaultValue = 0) => s_Values.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
+        public static int GetInt(string key, int defaultValue = 0) => s_Values.TryGetValue(key, out int v) ? v : defaultValue;
         public static void SetInt(string key, int value) => s_Values[key] = value;
-        public static void SetFloat(string key, float value) => s_Values[key] = value;
         public static bool HasKey(string key) => s_Values.ContainsKey(key);
 
-        // One line a key: type letter, key and value, tab-separated with tabs and newlines escaped.
+        // One line a key: the key, a tab and the value; tabs, newlines and backslashes in keys are escaped.
         public static void Save()
         {
             Directory.CreateDirectory(Engine.s_DataDir);
-            File.WriteAllLines(FilePath, s_Values.Select(kv =>
-                (kv.Value is int ? "i" : kv.Value is float ? "f" : "s") + "\t" + Escape(kv.Key) + "\t" +
-                Escape(kv.Value is float f ? f.ToString("R", System.Globalization.CultureInfo.InvariantCulture) : kv.Value.ToString())));
+            File.WriteAllLines(FilePath, s_Values.Select(kv => Escape(kv.Key) + "\t" + kv.Value));
         }
         internal static void Load()
         {
@@ -557,11 +545,7 @@ namespace UnityEngine
             foreach (string line in File.ReadAllLines(FilePath))
             {
                 string[] p = line.Split('\t');
-                if (p.Length != 3) continue;
-                string key = Unescape(p[1]), value = Unescape(p[2]);
-                if (p[0] == "i" && int.TryParse(value, out int i)) s_Values[key] = i;
-                else if (p[0] == "f" && float.TryParse(value, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float f)) s_Values[key] = f;
-                else if (p[0] == "s") s_Values[key] = value;
+                if (p.Length == 2 && int.TryParse(p[1], out int v)) s_Values[Unescape(p[0])] = v;
             }
         }
         private static string Escape(string s) => s.Replace("\\", "\\\\").Replace("\t", "\\t").Replace("\n", "\\n");
