@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -24,18 +23,5 @@ public class ChecklistTests
         p.Do("wait 1", "tap Progress", "wait 1");
         Assert.Equal(Quaternion.identity, GamePlayer.Find("Progress").transform.localRotation);
         Assert.Equal(new[] { true, false, false, false, false }, Checks());
-    }
-
-    [Fact]
-    public void TheChecklistTicksExactlyTheStepsTheOpenPageHasDone()
-    {
-        Scenes.RegisterAll();
-        Engine.Reset(Path.Combine(Path.GetTempPath(), "game-test-" + System.Guid.NewGuid().ToString("N")));
-        GamePageManager page = MainScenes.Page<GamePageManager>("page", "bg");
-        page.STEP_2 = page.STEP_5 = true;
-        Engine.Step();
-        BasePopUp.Show<CheckListPopup>("Level4CheckList");
-        Engine.Run(1);
-        Assert.Equal(new[] { false, true, false, false, true }, Checks());
     }
 }

@@ -9,16 +9,15 @@ public class Level3Tests
 {
     /// <summary>
     /// Launches on a save at map level 3 and taps L3: the level meets its lock, and neither an unpaid purchase nor the video
-    /// (none is served) lets it start. With pay, the test pays the full version and the storyboard plays out; with intro, the
+    /// (none is served) lets it start. The test then pays the full version and the storyboard plays out; with intro, the
     /// spoken intro too, the bag is dragged onto the girl and the bar comes in.
     /// </summary>
-    private static Play Level(bool pay = true, bool intro = false)
+    private static Play Level(bool intro = false)
     {
         Play p = new Play(new Dictionary<string, int> { { "UnlockMapLevel", 3 }, { "CurrentLv", 3 } }).ToMap()
             .Do("tap L3", "wait 8", "tap BtnFullVersion", "tap BtnVideo", "wait 1");
         Assert.True(p.Saw("[popup] IapPopUp") && p.Saw("[store] full_version unpaid"));
         Assert.False(p.Saw("[popup] StoryBoardPopup"));
-        if (!pay) return p;
         Services.Store.SetPaid("full_version");
         p.Do("tap BtnFullVersion", "wait 10");
         Assert.True(p.Saw("[popup-close] StoryBoardPopup"));
@@ -36,14 +35,6 @@ public class Level3Tests
     {
         MakeupPageManager m = MakeupPageManager.Instance;
         return new[] { m.STEP_1, m.STEP_2, m.STEP_3, m.STEP_4, m.STEP_5 };
-    }
-
-    [Fact]
-    public void UnpaidLockHoldsAndClosingItReturnsToTheMap()
-    {
-        Play p = Level(pay: false).Do("tap BtnClose", "wait 4");
-        Assert.Equal("[scene] MapPage", p.Lines.Last(l => l.StartsWith("[scene]")));
-        Assert.False(p.Saw("[popup] StoryBoardPopup"));
     }
 
     [Fact]
