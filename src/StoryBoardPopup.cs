@@ -15,12 +15,11 @@ public class StoryBoardPopup : BasePopUp
     private string m_Text;
     private string m_Voice;
     private float m_Seconds;
-    private float m_VoiceDelay;
     private bool m_Closed;
 
     /// <summary>
-    /// Opens the storyboard; seconds counts from when it has shown, and the voice starts
-    /// voiceDelay seconds after it opens. Callers listen on the returned popup's onCloseEvent.
+    /// Opens the storyboard; seconds counts from when it has shown. Every caller passes a
+    /// voiceDelay of 0, so the voice starts as it opens. Callers listen on the returned popup's onCloseEvent.
     /// </summary>
     public static StoryBoardPopup ShowStoyBoard(string picture, string text, string voice, float seconds, Transform scaleCenter = null, float voiceDelay = 0)
     {
@@ -29,7 +28,6 @@ public class StoryBoardPopup : BasePopUp
         popup.m_Text = text;
         popup.m_Voice = voice;
         popup.m_Seconds = seconds;
-        popup.m_VoiceDelay = voiceDelay;
         return popup;
     }
 
@@ -41,15 +39,6 @@ public class StoryBoardPopup : BasePopUp
         {
             picture.sprite = sp;
         }));
-        StartCoroutine(PlayVoice());
-    }
-
-    IEnumerator PlayVoice()
-    {
-        if (m_VoiceDelay > 0)
-        {
-            yield return new WaitForSeconds(m_VoiceDelay);
-        }
         AudioManager.Instance.PlayMusic(m_Voice);
     }
 

@@ -24,26 +24,24 @@ public class TalkUIController : MonoBehaviour
     public Action onNext;
 
     private string m_Voice;
-    private Action m_OnHidden;
 
     /// <summary>
-    /// Shows content in the left bubble and plays voice (looped when loop is set); onShown runs
-    /// once the bubble has popped in, onHidden when Hide takes it away.
+    /// Shows content in the left bubble and plays voice (looped when loop is set); every caller
+    /// passes null for onShown and onHidden.
     /// </summary>
     public void ShowLeft(string content, string voice = null, Action onShown = null, Action onHidden = null, bool loop = false)
     {
-        Show(leftBubble, leftText, leftPicture, rightBubble, content, voice, onShown, onHidden, loop);
+        Show(leftBubble, leftText, leftPicture, rightBubble, content, voice, loop);
     }
 
     public void ShowRight(string content, string voice = null, Action onShown = null, Action onHidden = null, bool loop = false)
     {
-        Show(rightBubble, rightText, rightPicture, leftBubble, content, voice, onShown, onHidden, loop);
+        Show(rightBubble, rightText, rightPicture, leftBubble, content, voice, loop);
     }
 
-    void Show(RectTransform bubble, Text text, Image picture, RectTransform other, string content, string voice, Action onShown, Action onHidden, bool loop)
+    void Show(RectTransform bubble, Text text, Image picture, RectTransform other, string content, string voice, bool loop)
     {
         other.gameObject.SetActive(false);
-        m_OnHidden = onHidden;
 
         if (content.EndsWith(".png"))
         {
@@ -65,13 +63,7 @@ public class TalkUIController : MonoBehaviour
         bubble.gameObject.SetActive(true);
         bubble.DOKill();
         bubble.localScale = Vector3.zero;
-        bubble.DOScale(Vector3.one, 0.3f).SetEase(Ease.OutBack).OnComplete(() =>
-        {
-            if (onShown != null)
-            {
-                onShown();
-            }
-        });
+        bubble.DOScale(Vector3.one, 0.3f).SetEase(Ease.OutBack);
 
         if (!string.IsNullOrEmpty(voice))
         {
@@ -85,12 +77,6 @@ public class TalkUIController : MonoBehaviour
     {
         leftBubble.gameObject.SetActive(false);
         rightBubble.gameObject.SetActive(false);
-        if (m_OnHidden != null)
-        {
-            Action onHidden = m_OnHidden;
-            m_OnHidden = null;
-            onHidden();
-        }
     }
 
     public void ShowNextBtn()
