@@ -55,6 +55,7 @@ public class GamePlayer
         GameObject go = Find(name);
         if (go == null) { Say("tap", name + ": not found"); return; }
         Vector2 pos = ScreenPoint(go);
+        if (!Engine.OnScreen(pos)) { Say("tap", name + ": off screen"); return; }
         Report("tap", name, go, pos);
         Engine.SetPointer(true, pos);
         Engine.Step();
@@ -67,6 +68,7 @@ public class GamePlayer
         GameObject go = Find(name), to = Find(target);
         if (go == null || to == null) { Say("drag", (go == null ? name : target) + ": not found"); return; }
         Vector2 from = ScreenPoint(go), end = ScreenPoint(to);
+        if (!Engine.OnScreen(from) || !Engine.OnScreen(end)) { Say("drag", (Engine.OnScreen(from) ? target : name) + ": off screen"); return; }
         Report("drag", name + " -> " + target, go, from);
         Engine.SetPointer(true, from);
         Engine.Step();
@@ -85,8 +87,15 @@ public class GamePlayer
     private void Report(string tag, string what, GameObject go, Vector2 pos)
     {
         GameObject hit = TopmostAt(pos);
-        if (hit == null || hit.transform.IsChildOf(go.transform) || go.transform.IsChildOf(hit.transform)) Say(tag, what);
+        if (hit == null || hit.transform.IsChildOf(go.transform) || go.transform.IsChildOf(hit.transform) || TakesOwnPress(go, hit)) Say(tag, what);
         else Say(tag, what + ": refused, " + Path(hit) + " lies on top");
+    }
+
+    // A SpriteDrag reads the press itself under any collider on top; only the UI on top keeps it, where it checks for the UI.
+    private static bool TakesOwnPress(GameObject go, GameObject hit)
+    {
+        return go.GetComponent<SpriteDrag>() is SpriteDrag drag && drag.isActiveAndEnabled && drag.canDrag
+            && !(drag.dragCheckUGUI && hit.GetComponent<Graphic>() is Graphic ui && ui.enabled && ui.raycastTarget);
     }
 
     private static GameObject TopmostAt(Vector2 pos)

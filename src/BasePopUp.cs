@@ -132,6 +132,17 @@ public class BasePopUp : BaseView
     {
     }
 
+    /// <summary>
+    /// Unlocks the contents of each open popup, for a purchase of all content made over them.
+    /// </summary>
+    public static void UnlockOpenPopups()
+    {
+        foreach (BasePopUp popup in FindObjectsOfType<BasePopUp>())
+        {
+            popup.OnUnlockContents();
+        }
+    }
+
     public virtual void Close()
     {
         StartCoroutine(CloseAnim());

@@ -208,7 +208,7 @@ public class ClassRoomGameController : BaseView
 
     public void EndDragDeskObject (UGUIDrag drag)
     {
-        ObjectOnDesk o = drag.dragTarget.Find ("Item").GetComponent<ObjectOnDesk> ();
+        ObjectOnDesk o = drag.dragTarget.Find ("Item")?.GetComponent<ObjectOnDesk> ();
         if (null != o && o.m_State == ObjectOnDesk.STATE_WAIT_DRAG) {
             o.m_Root.SetParent (m_Desk);
             // Objects still waiting are parked off screen at (100, 100) under the desk node.

@@ -2,9 +2,9 @@ using UnityEngine;
 
 /// <summary>
 /// The purchase popup. Each buy button asks the store through PluginManager; a paid answer saves
-/// the unlock, runs the open page's unlock hooks for what the product brings and closes the popup,
-/// an unpaid one changes nothing. Opened by a scene lock, it also offers a video that unlocks that
-/// level for a day.
+/// the unlock, runs the unlock hooks of the open page (and of the open popups, for all content) for
+/// what the product brings and closes the popup, an unpaid one changes nothing. Opened by a scene
+/// lock, it also offers a video that unlocks that level for a day.
 /// </summary>
 public class IapPopUp : BasePopUp
 {
@@ -91,6 +91,10 @@ public class IapPopUp : BasePopUp
                 PlayerPrefs.Save();
             }
             GamePageManager.gamePageInstance.RunUnlocks(contents, levels);
+            if (contents)
+            {
+                UnlockOpenPopups();
+            }
             Close();
         });
     }
@@ -105,6 +109,10 @@ public class IapPopUp : BasePopUp
             if (restored)
             {
                 GamePageManager.gamePageInstance.RunUnlocks(UnlockManager.instance.GetUnlockAllContent(), UnlockManager.instance.GetUnlockAllLevel());
+                if (UnlockManager.instance.GetUnlockAllContent())
+                {
+                    UnlockOpenPopups();
+                }
                 Close();
             }
         });

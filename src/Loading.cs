@@ -10,6 +10,8 @@ using UnityEngine.UI;
 /// </summary>
 public class Loading : MonoBehaviour
 {
+    const float FADE_TIME = 0.5f;
+
     /// <summary>
     /// The loading screen up now; null when there is none.
     /// </summary>
@@ -28,7 +30,6 @@ public class Loading : MonoBehaviour
     /// Full-screen picture that covers the scenes and takes every touch.
     /// </summary>
     public Image bg;
-    public float fadeTime = 0.5f;
 
     /// <summary>
     /// Covers the screen, waits delay seconds more, then loads scene.
@@ -67,7 +68,7 @@ public class Loading : MonoBehaviour
         {
             c.a = 0;
             bg.color = c;
-            yield return bg.DOFade(1, fadeTime).WaitForCompletion();
+            yield return bg.DOFade(1, FADE_TIME).WaitForCompletion();
         }
         if (delay > 0)
         {
@@ -86,7 +87,7 @@ public class Loading : MonoBehaviour
             page = GamePageManager.gamePageInstance;
         }
 
-        yield return bg.DOFade(0, fadeTime).WaitForCompletion();
+        yield return bg.DOFade(0, FADE_TIME).WaitForCompletion();
         current = null;
         Destroy(gameObject);
         page.NotifyLoadingRemoved();

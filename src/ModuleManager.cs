@@ -18,10 +18,6 @@ public class ModuleManager
     }
 
     private string m_CurrentModule;
-    public string currentModule
-    {
-        get { return m_CurrentModule; }
-    }
 
     public void EnterModule(string module, bool showAd = true)
     {

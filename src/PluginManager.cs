@@ -25,7 +25,7 @@ public class PluginManager : MonoBehaviour
 
     public bool IsAdRemovedByIAP
     {
-        get { return PlayerPrefs.GetInt(UnlockManager.no_ads, 0) == 1; }
+        get { return PlayerPrefs.GetInt(UnlockManager.no_ads, 0) == 1 || PlayerPrefs.GetInt(UnlockManager.full_version, 0) == 1; }
     }
 
     /// <summary>

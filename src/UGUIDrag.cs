@@ -39,7 +39,6 @@ public class UGUIDrag : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDrag
     public Vector3 orginToTriggerOffset;
 
     public DragEvent onBeginDrag = new DragEvent();
-    public DragEvent onDrag = new DragEvent();
     public DragEvent onEndDrag = new DragEvent();
 
     public Action<UGUIDrag, PointerEventData> OnDragAction;
@@ -118,7 +117,6 @@ public class UGUIDrag : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDrag
             return;
         }
         dragTarget.position = PointerWorld(eventData.position) + orginToTriggerOffset;
-        onDrag.Invoke(this);
         if (OnDragAction != null)
         {
             OnDragAction(this, eventData);

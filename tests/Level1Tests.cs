@@ -50,6 +50,15 @@ public class Level1Tests
     }
 
     [Fact]
+    public void TheUniformOffTheScreenTakesNoTouchBeforeTheSteps()
+    {
+        Play p = Level1().Do("tap uniformTool", "drag uniformTool body", "wait 6");
+        Assert.True(p.Saw("[tap] uniformTool: off screen") && p.Saw("[drag] uniformTool: off screen"));
+        Assert.False(PlayerPrefs.HasKey("UnlockMapLevel"));
+        Assert.False(p.Saw("[popup] PresentPopup"));
+    }
+
+    [Fact]
     public void TheFaceTakes100WipesAndTheHairMoreThan100Strokes()
     {
         // A drag counts the frame it arrives and each frame it is held there (30 a second).

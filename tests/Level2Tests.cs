@@ -90,12 +90,23 @@ public class Level2Tests
         p.Do("drag paperPlane Bonnie", "wait 8");
         Assert.True(Page.STEP_4);
         Assert.False(p.Saw("[popup] PresentPopup"));
-        // A desk object let go while waiting leaves its item parked off screen under the desk.
-        p.Do("drag clock tool1target", "wait 1");
-        Assert.Equal(new Vector3(100, 100, 0), GamePlayer.Find("desk/Item").transform.position);
         // The poster timetable, tapped, opens the timetable popup from where it hung.
         p.Do("tap timetable", "wait 1");
         Assert.True(p.Saw("[popup] TimetablePopup"));
         Assert.Null(GamePlayer.Find("timetable"));
+    }
+
+    [Fact]
+    public void ADeskObjectDraggedTwiceSpringsBackBothTimes()
+    {
+        Play p = Level2();
+        Vector3 home = GamePlayer.Find("clock").transform.position;
+        // Let go while waiting, it leaves its item parked off screen under the desk; the second drag has no item.
+        p.Do("drag clock tool1target", "wait 1");
+        Assert.Equal(new Vector3(100, 100, 0), GamePlayer.Find("desk/Item").transform.position);
+        Assert.Equal(home, GamePlayer.Find("clock").transform.position);
+        p.Do("drag clock tool1target", "wait 1");
+        Assert.Equal(home, GamePlayer.Find("clock").transform.position);
+        Assert.DoesNotContain(p.Lines, l => l.StartsWith("[error]"));
     }
 }

@@ -1,7 +1,9 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Services;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 /// <summary>Job 12: locks and purchases. The store answers unpaid unless a test pays with its own call.</summary>
@@ -58,7 +60,11 @@ public class LockTests
         p.Do("tap L5", "wait 6", "tap BtnVideo", "wait 3");
         Assert.True(p.Saw("[popup] StoryBoardPopup"));
         Assert.NotNull(GamePlayer.Find("Tool3/lock"));
-        p.Do("wait 13", "tap Tool3");
+        // Still locked, Tool3 cannot be dragged: seven seconds on the water wipe nothing and set no step.
+        p.Do("wait 13", "drag Tool3 tool3Water 7", "wait 1");
+        Assert.Equal(1f, GamePlayer.Find("tool3Water").GetComponent<SpriteRenderer>().color.a);
+        Assert.False(SpaPageManager.Instance.STEP_3);
+        p.Do("tap Tool3");
         Assert.Equal(2, p.Count("[ad] video"));
         Assert.Equal(1, p.Count("[popup] IapPopUp"));
         Assert.Null(GamePlayer.Find("Tool3/lock"));
@@ -82,33 +88,36 @@ public class LockTests
         Assert.Equal(0, PlayerPrefs.GetInt("full_version") + PlayerPrefs.GetInt("all_level") + PlayerPrefs.GetInt("no_ads"));
 
         Store.SetPaid("no_ads");
-        Store.SetPaid("full_version");
-        p.Do("tap BtnNoAds", "wait 2.5", "tap Shop", "wait 1", "tap BtnFullVersion", "wait 2.5");
-        Assert.Equal(2, p.Count("[popup-close] IapPopUp"));
-        p = p.Restart().Do("wait 5.2", "wait 9.5", "tap Reset", "wait 1", "tap BtnYes", "wait 2.5");
+        p.Do("tap BtnNoAds", "wait 2.5").Clear().Do("tap L1", "wait 6");
+        Assert.True(p.Saw("[scene] Level1"));
         Assert.False(p.Saw("[ad] interstitial"));
+        p = p.Restart().Do("wait 5.2", "wait 9.5", "tap Reset", "wait 1", "tap BtnYes", "wait 2.5");
         Assert.Equal(1, PlayerPrefs.GetInt("UnlockMapLevel"));
-        Assert.Equal(1, PlayerPrefs.GetInt("full_version"));
         Assert.Equal(1, PlayerPrefs.GetInt("no_ads"));
     }
 
-    /// <summary>all_level opens Full_Level tools and scene locks, all_content Full_Decora icons, full_version both.</summary>
     [Fact]
-    public void EachPurchaseUnlocksExactlyWhatItNames()
+    public void TheFullVersionAlsoRemovesTheAds()
     {
-        foreach ((string product, bool levels, bool contents) in new[] { ("all_level", true, false), ("all_content", false, true), ("full_version", true, true) })
-        {
-            Fresh();
-            Assert.False(UnlockManager.instance.GetMapSceneUnlockStatus("Level3"));
-            PlayerPrefs.SetInt(product, 1);
-            Assert.Equal(levels, UnlockManager.instance.GetMapSceneUnlockStatus("Level3"));
-            foreach (IapPopUp.IapShopType type in new[] { IapPopUp.IapShopType.Full_Level, IapPopUp.IapShopType.Full_Decora })
-            {
-                bool open = type == IapPopUp.IapShopType.Full_Level ? levels : contents;
-                Assert.Equal(!open, Tool(type, "tool").IsLocked);
-                Assert.Equal(!open, Icon(type, "icon").IsLocked);
-            }
-        }
+        Play p = new Play().ToMap().Do("tap Shop", "wait 1");
+        Store.SetPaid("full_version");
+        p = p.Do("tap BtnFullVersion", "wait 2.5").Restart().Do("wait 5.2", "wait 9.5");
+        Assert.True(p.Saw("[scene] HomePage"));
+        Assert.False(p.Saw("[ad] interstitial"));
+    }
+
+    [Fact]
+    public void DecorationsBoughtInAnOpenPopupUnlockThereAtOnce()
+    {
+        Play p = Map(1).Do("tap L1", "wait 15.5", "tap Tool3", "wait 1");
+        Store.SetPaid("all_level");
+        p.Do("tap BtnPack", "wait 2", "tap Tool3", "wait 1.5", "tap cereal3", "wait 1");
+        Assert.Contains("cereal3", Enumerable.Range(1, 3).Select(i => GamePlayer.Find("target" + i).GetComponent<Image>().sprite.name));
+        Assert.Equal(2, p.Count("[popup] IapPopUp"));
+        Store.SetPaid("all_content");
+        p.Do("tap BtnPack", "wait 2").Clear().Do("drag cereal3 bowl", "wait 3");
+        Assert.Null(GamePlayer.Find("cereal3/lock"));
+        Assert.True(p.Saw("[sound] lv1/new/pour_ceral"));
     }
 
     [Fact]

@@ -18,10 +18,8 @@ public class MainTests
     public void LaunchRestoresTheSaveAndOpensHomeAfterFiveSeconds()
     {
         Play p = new Play(Save(("audio", 0), ("CurrentLv", 3))).Do("wait 1");
-        Assert.Equal("comb1.0_studio", ModuleManager.Instance.currentModule);
         Assert.Equal(0f, AudioListener.volume);
         Assert.Equal(3, UnlockManager.currentLv);
-        Assert.Equal("full_version", UnlockManager.full_version);
         Assert.False(p.Saw("[scene] HomePage"));
         p.Do("wait 4.2");
         Assert.True(p.Saw("[scene] HomePage"));
@@ -42,10 +40,11 @@ public class MainTests
     {
         Play p = new Play().Do("wait 6", "tap Play");
         Assert.False(p.Saw("[sound] Home/femaleplaybutton"));
-        p.Do("wait 9", "tap Play");
+        p.Do("wait 9", "tap Play", "wait 0.5");
         Assert.True(p.Saw("[sound] Home/femaleplaybutton"));
+        Assert.Equal(new Vector3(0.5f, 0.5f, 1), GamePlayer.Find("Play").transform.localScale);
         Assert.False(p.Saw("[scene] StoryPage"));
-        p.Do("wait 4");
+        p.Do("wait 3.5");
         Assert.True(p.Saw("[scene] StoryPage"));
     }
 

@@ -66,10 +66,12 @@ public static class Level4Scene
         ui.checkListPrefabName = "Level4CheckList";
         Bar(ui, canvas);
         Collider2D target = girl.GetComponent<Collider2D>();
-        Tool("Tool1", ui.firstBar, 330, target).onEnter.AddListener(ui.Tool1Collision);
-        Tool("Tool2", ui.firstBar, 110, target).onEnter.AddListener(ui.Tool2Collision);
-        Lock(Tool("Tool3", ui.firstBar, -110, target), "level4_tool3").onEnter.AddListener(ui.Tool3Collision);
-        Tool("Tool4", ui.firstBar, -330, target).onEnter.AddListener(ui.Tool4Collision);
+        Level1Scene.UiTool("Tool1", ui.firstBar, 0, 330, 140, 140, target).onEnter.AddListener(ui.Tool1Collision);
+        Level1Scene.UiTool("Tool2", ui.firstBar, 0, 110, 140, 140, target).onEnter.AddListener(ui.Tool2Collision);
+        CollisionTriggerTool tool3 = Level1Scene.UiTool("Tool3", ui.firstBar, 0, -110, 140, 140, target);
+        Level1Scene.Lock(tool3, IapPopUp.IapShopType.Full_Level, "level4_tool3");
+        tool3.onEnter.AddListener(ui.Tool3Collision);
+        Level1Scene.UiTool("Tool4", ui.firstBar, 0, -330, 140, 140, target).onEnter.AddListener(ui.Tool4Collision);
         ui.hairBand = Part("hairBand", girl.transform, false);
         ui.skirt = Part("skirt", girl.transform, false);
         ui.legL = Part("legL", girl.transform, false);
@@ -109,28 +111,6 @@ public static class Level4Scene
         Button progress = B.Btn("Progress", canvas, 0, 0, null);
         progress.onClick.AddListener(() => ui.ShowProgressPopup(progress.transform));
         ui.btnProgress = MainScenes.Anchored(progress.transform, 1, 1, 78, -200);
-    }
-
-    /// <summary>A bar tool: dragged by its UGUIDrag onto the target colliders.</summary>
-    public static CollisionTriggerTool Tool(string name, Transform bar, float y, params Collider2D[] targets)
-    {
-        Image img = B.Img(name, bar, 0, y, 140, 140);
-        UGUIDrag drag = img.gameObject.AddComponent<UGUIDrag>();
-        drag.dragTarget = img.transform;
-        CollisionTriggerTool tool = img.gameObject.AddComponent<CollisionTriggerTool>();
-        tool.drager = drag;
-        tool.colliders = targets;
-        return tool;
-    }
-
-    /// <summary>Locked until all levels are bought (or a video is watched for this id).</summary>
-    public static CollisionTriggerTool Lock(CollisionTriggerTool tool, string id)
-    {
-        tool.iapShopType = IapPopUp.IapShopType.Full_Level;
-        tool.lockType = BaseTool.LockType.Video;
-        tool.id = id;
-        tool.lockIcon = B.Img("lock", tool.transform, 45, -45, 50, 50).gameObject;
-        return tool;
     }
 
     /// <summary>The dialogue: two bubbles with a text and a picture each, and the next button; hidden until used.</summary>

@@ -42,19 +42,20 @@ public static class Level5Scene
         ui.checkListPrefabName = "Level5CheckList";
         Level4Scene.Bar(ui, canvas);
         // The dryer blows while dragged; its 200 contacts are counted frame by frame.
-        CollisionTriggerTool dryer = Level4Scene.Tool("Tool1", ui.firstBar, 340, ui.hairWater.GetComponent<Collider2D>());
+        CollisionTriggerTool dryer = Level1Scene.UiTool("Tool1", ui.firstBar, 0, 340, 140, 140, ui.hairWater.GetComponent<Collider2D>());
         ParticleSystem wind = B.Particle("wind", dryer.transform);
         dryer.onBeginDrag.AddListener(t => ui.Tool1Start(wind));
         dryer.onEndDrag.AddListener(t => ui.Tool1End(wind));
         dryer.onToolEnd.AddListener(() => ui.Tool1End(wind));
         dryer.onStay.AddListener(ui.Tool1InCollidder);
-        Level4Scene.Tool("Tool2", ui.firstBar, 170, face.GetComponent<Collider2D>()).onEnter.AddListener(ui.Tool2InCollidder);
-        Level4Scene.Lock(Level4Scene.Tool("Tool3", ui.firstBar, 0, ui.tool3Water.GetComponent<Collider2D>()), "level5_tool3")
-            .onStay.AddListener(ui.Tool3InCollidder);
-        CollisionTriggerTool brush = Level4Scene.Tool("Tool4", ui.firstBar, -170, left.GetComponent<Collider2D>(), right.GetComponent<Collider2D>());
+        Level1Scene.UiTool("Tool2", ui.firstBar, 0, 170, 140, 140, face.GetComponent<Collider2D>()).onEnter.AddListener(ui.Tool2InCollidder);
+        CollisionTriggerTool tool3 = Level1Scene.UiTool("Tool3", ui.firstBar, 0, 0, 140, 140, ui.tool3Water.GetComponent<Collider2D>());
+        Level1Scene.Lock(tool3, IapPopUp.IapShopType.Full_Level, "level5_tool3");
+        tool3.onStay.AddListener(ui.Tool3InCollidder);
+        CollisionTriggerTool brush = Level1Scene.UiTool("Tool4", ui.firstBar, 0, -170, 140, 140, left.GetComponent<Collider2D>(), right.GetComponent<Collider2D>());
         brush.onBeginDrag.AddListener(t => view.OnTool4ZoomIn());
         brush.onStay.AddListener(ui.OnTool4Complete);
-        Level4Scene.Tool("Tool5", ui.firstBar, -340, umbrella.GetComponent<Collider2D>()).onEnter.AddListener(ui.OnTool5InCollision);
+        Level1Scene.UiTool("Tool5", ui.firstBar, 0, -340, 140, 140, umbrella.GetComponent<Collider2D>()).onEnter.AddListener(ui.OnTool5InCollision);
 
         // The story after the five steps: its textures, the skeleton, the dialogue and the skip.
         SpaPageStoryController story = B.Go("story").AddComponent<SpaPageStoryController>();
@@ -84,8 +85,7 @@ public static class Level5Scene
     /// <summary>A popup's tool: dragged in its container onto the targets.</summary>
     private static CollisionTriggerTool PopupTool(BasePopUp p, string name, params Collider2D[] targets)
     {
-        CollisionTriggerTool tool = Level4Scene.Tool(name, p.container, 0, targets);
-        ((RectTransform)tool.transform).anchoredPosition = new Vector2(0, -330);
+        CollisionTriggerTool tool = Level1Scene.UiTool(name, p.container, 0, -330, 140, 140, targets);
         p.animDisables = new Graphic[] { tool.GetComponent<Image>() };
         return tool;
     }

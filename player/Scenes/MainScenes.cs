@@ -76,6 +76,7 @@ public static class MainScenes
         home.btnReset = RawButton("Reset", canvas, -680, 460, home.OnClickReset);
         home.btnRateUs = RawButton("RateUs", canvas, -500, 460, home.OnClickRateus);
         home.btnPlay = RawButton("Play", canvas, 0, -300, home.OnClickPlay);
+        home.btnPlay.GetComponent<UITouchScale>().baseScale = Vector3.one * 0.5f;
         B.Go("PlayParticle", home.btnPlay.transform, typeof(ParticleSystem), typeof(Particle2DUGUI));
         home.btnArrow = RawButton("Arrow", canvas, 300, -300, null);
         home.btnStore = RawButton("Store", canvas, 860, 460, null);

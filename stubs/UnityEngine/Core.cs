@@ -36,6 +36,10 @@ namespace UnityEngine
 
         internal virtual Object CloneAsset() { Object o = (Object)MemberwiseClone(); o.m_Destroyed = false; return o; }
 
+        /// <summary>The active and enabled behaviours of type T in the open scenes.</summary>
+        public static T[] FindObjectsOfType<T>() where T : Object =>
+            Engine.AllActiveInOrder().SelectMany(g => g.GetComponents<T>()).Where(c => !(c is Behaviour b) || b.enabled).ToArray();
+
         public static T Instantiate<T>(T original) where T : Object => (T)Instantiate((Object)original);
         public static Object Instantiate(Object original)
         {

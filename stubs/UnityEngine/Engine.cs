@@ -74,6 +74,8 @@ namespace UnityEngine
         }
 
         public static void SetPointer(bool pressed, Vector2 screenPos) { s_NextPressed = pressed; s_NextPosition = screenPos; }
+        /// <summary>Whether a screen point lies on the screen (0…Screen.width × 0…Screen.height); a touch elsewhere hits nothing.</summary>
+        public static bool OnScreen(Vector2 p) => p.x >= 0 && p.y >= 0 && p.x <= Screen.width && p.y <= Screen.height;
         public static void PressKey(KeyCode key) => s_NextKeys.Add(key);
 
         public static void Run(float seconds)

@@ -27,7 +27,7 @@ namespace UnityEngine.EventSystems
 
     /// <summary>
     /// The one event system, fed each frame from Engine.OnInput. Raycasts: the UI graphics first (raycastTarget, active and
-    /// enabled; topmost = highest Canvas.sortingOrder, then later in draw order), then the 2D colliders as Physics2D orders them.
+    /// enabled; topmost = highest Canvas.sortingOrder, then later in draw order), then the 2D colliders as Physics2D orders them; a point off the screen hits nothing.
     /// A press goes to the first down handler from the hit object up; moving over 10 px starts a drag (then a drag event each
     /// frame); the release sends the click (when the click handler under it is the one found at the press and no drag began)
     /// or the end of the drag. Only active and enabled behaviours get events.
@@ -84,6 +84,7 @@ namespace UnityEngine.EventSystems
 
         private static IEnumerable<RaycastResult> Raycast(Vector2 screen)
         {
+            if (!Engine.OnScreen(screen)) return Enumerable.Empty<RaycastResult>();
             var world = Physics2D.OverlapPointAll(CameraWorldPoint(screen)).Select(c => c.gameObject);
             return UiHits(screen).Concat(world).Select(go => new RaycastResult { gameObject = go });
         }
