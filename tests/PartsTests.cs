@@ -50,8 +50,9 @@ public class PartsTests : IDisposable
         return data;
     }
 
-    private static Play Level(int n, int allLevels = 0, string wait = "6") =>
-        new Play(new Dictionary<string, int> { ["UnlockMapLevel"] = n, ["CurrentLv"] = n, ["all_level"] = allLevels }).ToMap().Do("tap L" + n, "wait " + wait);
+    /// <summary>The map with level N reachable, then its node: a level behind its scene lock waits under the purchase popup.</summary>
+    private static Play Level(int n) =>
+        new Play(new Dictionary<string, int> { ["UnlockMapLevel"] = n, ["CurrentLv"] = n }).ToMap().Do("tap L" + n, "wait 6");
 
     [Fact]
     public void ButtonsSquashAndSoundUnlessDisabledAndTheCloudDrifts()
@@ -74,7 +75,9 @@ public class PartsTests : IDisposable
     [Fact]
     public void TheBasketNoticeLoopsItsFramesUntilAClothIsOffered()
     {
-        Play p = Level(4, 1, "14.5");
+        Play p = Level(4);
+        Services.Store.SetPaid("all_level");
+        p.Do("tap BtnPack", "wait 10.8");
         SpriteRenderer icon = GamePlayer.Find("basketNotice/icon").GetComponent<SpriteRenderer>();
         Assert.Equal("Level4/notice1", icon.sprite.name);
         p.Do("wait 0.5");
