@@ -26,9 +26,9 @@ public class CameraShake : MonoBehaviour {
 				originRotation.z + Random.Range(-m_shake_intensity,m_shake_intensity) * .2f,
 				originRotation.w + Random.Range(-m_shake_intensity,m_shake_intensity) * .2f);
 
-			// Decay is per frame, not per second. Intensity is not clamped, and shaking continues
-			// until StopShake, which restores the saved pose.
-			m_shake_intensity -= m_shake_decay;
+			// Decay is per frame, not per second. Intensity stops at zero, where the pose rests on
+			// the saved origin until StopShake, which restores the saved pose.
+			m_shake_intensity = Mathf.Max(0, m_shake_intensity - m_shake_decay);
 		}
 	}
 	

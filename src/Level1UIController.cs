@@ -125,18 +125,21 @@ public class Level1UIController : BaseUIController
 			dirtyFace.GetComponent<SpriteRenderer>().color = new Color(1f, 1f, 1f, 1f - (float)tool2Num / 100f);
 			return;
 		}
-		// Completion waits until the drag has returned; the STEP_2 guard stops extra calls from
-		// celebrating twice.
-		drag.OnTweenOverAction += delegate(UGUIDrag dg)
+		// Completion waits until the drag has returned; the handler is added on the 100th call
+		// alone, and the STEP_2 guard stops it from celebrating twice.
+		if (tool2Num == 100)
 		{
-			if (!LibraryPageManager.Instance.STEP_2)
+			drag.OnTweenOverAction += delegate(UGUIDrag dg)
 			{
-				LibraryPageManager.Instance.STEP_2 = true;
-				AudioManager.Instance.PlaySoundEffect("UI/shiny");
-				LibraryPageManager.Instance.quanpingsmallParticle.Play();
-				LibraryPageManager.Instance.CheckLevelComplete();
-			}
-		};
+				if (!LibraryPageManager.Instance.STEP_2)
+				{
+					LibraryPageManager.Instance.STEP_2 = true;
+					AudioManager.Instance.PlaySoundEffect("UI/shiny");
+					LibraryPageManager.Instance.quanpingsmallParticle.Play();
+					LibraryPageManager.Instance.CheckLevelComplete();
+				}
+			};
+		}
 		drag.BackPosition();
 	}
 

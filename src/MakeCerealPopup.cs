@@ -73,11 +73,14 @@ public class MakeCerealPopup : BasePopUp
     public void OnTrigerCollision (CollisionTriggerTool tool)
     {
         bool iscorrect = false;
+        int pour = -1;
         for (int i = 0; i < targetCereal.Count; i++) {
             // The list position of the matched cereal decides which step flag is set; a cereal not
-            // among the three targets does nothing.
+            // among the three targets, or one already poured, does nothing.
             if (tool.drager.dragTarget.gameObject.Equals (targetCereal [i])) {
                 iscorrect = true;
+                pour = i;
+                targetCereal [i] = null;
                 if (i == 0) {
                     step1 = true;
                 } else if (i == 1) {
@@ -89,14 +92,13 @@ public class MakeCerealPopup : BasePopUp
             }
         }
         if (iscorrect) {
-            // Flags stay set after earlier pours, so once step1 is true "yummy" plays for every
-            // later correct pour too.
-            if (step1) {
+            // The praise follows the cereal poured now, not the flags left by earlier pours.
+            if (pour == 0) {
                 AudioManager.Instance.PlaySoundEffect ("lv1/new/yummy");
-            } else if (step2) {
+            } else if (pour == 1) {
 
                 AudioManager.Instance.PlaySoundEffect ("lv1/new/delicious");
-            } else if (step3) {
+            } else if (pour == 2) {
                 AudioManager.Instance.PlaySoundEffect ("lv1/new/great");
             }
             // Input stays blocked until the return tween finishes and calls BlockLayer.Remove.
@@ -120,8 +122,7 @@ public class MakeCerealPopup : BasePopUp
                 AudioManager.Instance.PlaySoundEffect ("lv1/new/pour_ceral");
                 cerealParticle.Play ();
                 // Each pour fills the next five bowl slots: first pour 0-4, second 5-9, third
-                // 10-14, so bowlCereal needs fifteen entries. Pouring the same target cereal again
-                // advances further and can run past the array.
+                // 10-14, so bowlCereal needs fifteen entries; a poured cereal is no longer a target.
                 for (int i = cerealNum; i < cerealNum + 5; i++) {
                     bowlCereal [i].sprite = cerealtSprite [index];
                     bowlCereal [i].DOFade (1, 0.2f).SetDelay (1f);

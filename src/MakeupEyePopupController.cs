@@ -281,7 +281,7 @@ public class MakeupEyePopupController : BasePopUp
                     // Off the UI the gem pulses each frame by sin(frameCount) * 0.1, up to ±0.1
                     // per axis, as a cue that dropping it here will remove it.
                     var value = Mathf.Sin(Time.frameCount) * 0.1f;
-                    drager.transform.localScale += new Vector3(value, value, 1);
+                    drager.transform.localScale = Vector3.one * 0.4f + new Vector3(value, value, 0);
                 }
                 else
                 {

@@ -256,7 +256,7 @@ public class MakeupLisptickPopupController : BasePopUp
                     // Gives a wobble while the gem is off target; it snaps back to 0.5 scale once
                     // it is over a UI collider.
                     var s = Mathf.Sin(Time.frameCount) * 0.1f;
-                    drager.transform.localScale += new Vector3(s, s, 1);
+                    drager.transform.localScale = Vector3.one * 0.5f + new Vector3(s, s, 0);
                 }
                 else
                 {

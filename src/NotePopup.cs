@@ -164,7 +164,7 @@ public class NotePopup : BasePopUp
             if (array == null || array.Length == 0)
             {
                 float num = Mathf.Sin(Time.frameCount) * 0.1f;
-                dg.dragTarget.transform.localScale += new Vector3(num, num, 1f);
+                dg.dragTarget.transform.localScale = Vector3.one + new Vector3(num, num, 0f);
             }
             else
             {

@@ -56,13 +56,12 @@ public class PackBagPopupController : BasePopUp
         DragMask.SetActive(true);
         item.GetComponent<UGUIDrag>().enabled = false;
         Transform container = item.GetComponent<CollisionTriggerTool>().colliders[0].transform;
+        item.SetParent(container);
         if (itemIndex > 3)
         {
-            // This sets the sibling index before the reparent, so it applies within ItemParent and
-            // not within the container.
+            // Set after the reparent, so it orders the item within the container.
             item.transform.SetSiblingIndex(itemIndex);
         }
-        item.SetParent(container);
 
         if (itemIndex < 4)
         {

@@ -176,7 +176,7 @@ public class RingPopupController : BasePopUp
         AudioManager.Instance.PlaySoundEffect("lv1/shiningmagic");
         AudioManager.Instance.PlaySoundEffect("lv1/lv1_2");
         topParts.DOScale(1.2f, 1);
-        topParts.DOLocalMoveY(topParts.position.y - 100, 1);
+        topParts.DOLocalMoveY(topParts.localPosition.y - 100, 1);
         MakeupPageManager.Instance.ringParticle.Play();
         AudioManager.Instance.PlaySoundEffect("UI/Star_Dust_SFX");
         yield return new WaitForSeconds(2.4f);

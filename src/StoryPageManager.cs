@@ -77,7 +77,7 @@ public class StoryPageManager : GamePageManager {
 
 	void ShowSkip(){
 		btnSkip.gameObject.SetActive (true);
-		btnSkip.DOKill ();
+		btnSkip.transform.DOKill ();
 		// Clicks stay off until the pop-in scale finishes, so the button cannot be pressed while
 		// it is still growing.
 		btnSkip.raycastTarget = false;
@@ -88,7 +88,7 @@ public class StoryPageManager : GamePageManager {
 		});
 	}
 	void HideSkipAndText(){
-		btnSkip.DOKill ();
+		btnSkip.transform.DOKill ();
 		btnSkip.transform.localScale = Vector3.zero;
 		btnSkip.gameObject.SetActive (false);
 		txtTop.text = string.Empty;

@@ -86,7 +86,7 @@ public class Level1Tests
         p.Clear().Do("drag " + other + " bowl", "wait 3", "drag milk bowl", "wait 1");
         Assert.False(p.Saw("[sound] lv1/new/pour_ceral"));
 
-        // Each asked cereal ticks its own picture; the praise follows the first asked one poured so far.
+        // Each asked cereal ticks its own picture, and its own praise plays as it is poured.
         p.Do("drag " + asked[2] + " bowl", "wait 3", "drag milk bowl", "wait 1");
         Assert.True(p.Saw("[sound] lv1/new/great"));
         Assert.NotNull(GamePlayer.Find("target3/complete"));
@@ -95,6 +95,9 @@ public class Level1Tests
         p.Do("drag " + asked[1] + " bowl", "wait 3", "drag " + asked[0] + " bowl", "wait 3");
         Assert.True(p.Saw("[sound] lv1/new/delicious") && p.Saw("[sound] lv1/new/yummy"));
         Assert.Equal(15, Enumerable.Range(1, 15).Count(i => GamePlayer.Find("bowlCereal" + i).GetComponent<Image>().color.a == 1));
+        // A cereal already poured is not poured again.
+        p.Clear().Do("drag " + asked[0] + " bowl", "wait 3");
+        Assert.False(p.Saw("[sound] lv1/new/pour_ceral"));
 
         p.Do("drag scoop bowl", "wait 1");
         Assert.False(p.Saw("[sound] lv1/new/spoon_stir"));

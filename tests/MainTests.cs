@@ -91,7 +91,10 @@ public class MainTests
     [Fact]
     public void SkipMovesToTheNextPageAndEndsOnTheMap()
     {
-        Play p = Home().Do("tap Play", "wait 9", "tap Skip", "wait 3");
+        Play p = Home().Do("tap Play", "wait 9", "tap Skip", "wait 0.7");
+        // The button pops in again from nothing, its last page's pulse gone.
+        Assert.True(GamePlayer.Find("Skip").transform.localScale.x < 1);
+        p.Do("wait 2.3");
         Assert.True(p.Saw("[music] Story/story2"));
         p.Do("tap Skip", "wait 3");
         Assert.True(p.Saw("[music] Story/story3"));

@@ -128,6 +128,9 @@ public class PartsTests : IDisposable
         shake.Shake();
         Engine.Run(0.2f);
         Assert.NotEqual(new Vector3(0, 0, -10), shake.transform.position);
+        // The decay brings the jitter down to rest on the origin, and no further.
+        Engine.Run(2f);
+        Assert.Equal(new Vector3(0, 0, -10), shake.transform.position);
         shake.StopShake();
         Engine.Step();
         Assert.Equal(new Vector3(0, 0, -10), shake.transform.position);
