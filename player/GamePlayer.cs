@@ -10,7 +10,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// Does the engine's part for the game: registers the scenes and popup prefabs, loads LaunchPage, steps 1/30 s
-/// frames and turns typed commands into touches and keys (shared/PLAYER.md).
+/// frames and turns typed commands into touches and keys.
 /// </summary>
 public class GamePlayer
 {

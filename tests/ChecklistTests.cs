@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 13: the progress button, its spin on a finished step and the checklist it opens.</summary>
+/// <summary>The progress button, its spin on a finished step and the checklist it opens.</summary>
 public class ChecklistTests
 {
     private static bool[] Checks() => Enumerable.Range(1, 5).Select(i => GamePlayer.Find("check" + i) != null).ToArray();

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Job 7: level 1, getting ready for school, played in the player from the map.</summary>
+/// <summary>Level 1, getting ready for school, played in the player from the map.</summary>
 public class Level1Tests
 {
     /// <summary>From launch to level 1 with its bar in: the map, L1, the storyboard closing by itself.</summary>

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Job 8: level 2, the classroom, played in the player from the map.</summary>
+/// <summary>Level 2, the classroom, played in the player from the map.</summary>
 public class Level2Tests
 {
     /// <summary>From launch to level 2 with its bar in: the scene lock holds unpaid, the test's own paid call passes it

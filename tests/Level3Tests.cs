@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 9: level 3, the makeover, behind its scene lock.</summary>
+/// <summary>Level 3, the makeover, behind its scene lock.</summary>
 public class Level3Tests
 {
     /// <summary>

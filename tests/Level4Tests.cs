@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Job 10: level 4, the boutique, behind its scene lock.</summary>
+/// <summary>Level 4, the boutique, behind its scene lock.</summary>
 public class Level4Tests
 {
     /// <summary>

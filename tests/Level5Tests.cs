@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Job 11: level 5, the rain, behind its scene lock.</summary>
+/// <summary>Level 5, the rain, behind its scene lock.</summary>
 public class Level5Tests
 {
     private static SpaPageManager Page => SpaPageManager.Instance;

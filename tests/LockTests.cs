@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Job 12: locks and purchases. The store answers unpaid unless a test pays with its own call.</summary>
+/// <summary>Locks and purchases. The store answers unpaid unless a test pays with its own call.</summary>
 public class LockTests
 {
     private static void Fresh() => Engine.Reset(Path.Combine(Path.GetTempPath(), "game-test-" + System.Guid.NewGuid().ToString("N")));

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 1 to 6: launch, home and Play, reset, rate/privacy/back, the story and the map.</summary>
+/// <summary>Launch, home and Play, reset, rate/privacy/back, the story and the map.</summary>
 public class MainTests
 {
     private static Dictionary<string, int> Save(params (string key, int value)[] prefs)

@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Job 14: the parts scenes place, in the player; the parts no line of the game reaches, used as a scene would.</summary>
+/// <summary>The parts scenes place, in the player; the parts no line of the game reaches, used as a scene would.</summary>
 public class PartsTests : IDisposable
 {
     private readonly StringWriter m_Out = new StringWriter();
