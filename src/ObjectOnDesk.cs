@@ -24,7 +24,7 @@ public class ObjectOnDesk : MonoBehaviour
 	private void Awake()
 	{
 		m_Root = base.transform;
-		m_State = 0;
+		m_State = STATE_WAIT_DRAG;
 	}
 
 	/// <summary>
@@ -34,9 +34,9 @@ public class ObjectOnDesk : MonoBehaviour
 	{
 		switch (state)
 		{
-		case 0:
+		case STATE_WAIT_DRAG:
 			break;
-		case 1:
+		case STATE_PLACED:
 			StartCoroutine(PlayPlaceAnim());
 			break;
 		}

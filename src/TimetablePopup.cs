@@ -58,7 +58,7 @@ public class TimetablePopup : BasePopUp
 		yield return tool.drager.dragTarget.DOMove(col.position, 0.2f).WaitForCompletion();
 		// Progress is added before the snap animation, so the fifth chip's animation sees the
 		// count at 5 and finishes the step.
-		if (m_RightChooseCount >= 5)
+		if (m_RightChooseCount >= CHIP_COUNT)
 		{
 			ClassRoomGameController.Instance.PlayTimetableComeout();
 			if (!ClassRoomPageManager.Instance.STEP_3)
@@ -103,7 +103,7 @@ public class TimetablePopup : BasePopUp
 	{
 		m_RightChooseCount++;
 		// Shows progress out of 5, for example "3 / 5".
-		m_Progress.GetComponent<Text>().text = m_RightChooseCount + " / " + 5;
+		m_Progress.GetComponent<Text>().text = m_RightChooseCount + " / " + CHIP_COUNT;
 		ClassRoomPageManager.Instance.togetherParticle.transform.position = pos;
 		ClassRoomPageManager.Instance.togetherParticle.Play();
 		AudioManager.Instance.PlaySoundEffect("UI/shiny");
