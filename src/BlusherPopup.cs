@@ -86,7 +86,7 @@ public class BlusherPopup : BasePopUp
         yield return new WaitForSeconds(0.2f);
         // The ball index is read from the fifth character of the drag object's name, so a name
         // must have a single digit at that place that is a valid index into m_BallFallEffect.
-        m_CurrentBlusherIndex = System.Int32.Parse(tool.drager.gameObject.name.Substring(4, 1));
+        m_CurrentBlusherIndex = int.Parse(tool.drager.gameObject.name.Substring(4, 1));
         m_BallFallEffect[m_CurrentBlusherIndex].Play();
         yield return new WaitForSeconds(0.1f);
         tool.drager.BackPosition(-1);

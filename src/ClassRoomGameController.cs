@@ -242,7 +242,6 @@ public class ClassRoomGameController : BaseView
         m_Timetable.gameObject.SetActive (false);
         ClassRoomPageManager.Instance.quanpingParticle.Play ();
         AudioManager.Instance.PlaySoundEffect ("UI/magic");
-        SpriteRenderer tempSpriteRenderer = m_Timetable.GetComponent<SpriteRenderer> ();
     }
 
     /// <summary>

@@ -46,10 +46,6 @@ public class ClassRoomUIController : BaseUIController
     {
     }
 
-    public ClassRoomUIController()
-    {
-    }
-
     /// <summary>
     /// Hides the target and stops further drags; the particle, sound and STEP_1 flag only happen
     /// the first time.
@@ -236,7 +232,7 @@ public class ClassRoomUIController : BaseUIController
                 // Bubbles are reset to zero scale so a replay pops them in again.
                 scripts[i].localScale = Vector3.zero;
             }
-            Script.gameObject.SetActive(value: false);
+            Script.gameObject.SetActive(false);
             // Scale is restored after the panel is hidden, so the next open does not start at
             // zero.
             Script.transform.localScale = Vector3.one;

@@ -24,7 +24,7 @@ public class LogoController : MonoBehaviour, UnityEngine.EventSystems.IPointerCl
         // re-enables it.
         this.enabled = false;
         AudioManager.Instance.PlayMusic("Home/femalelogo0014", 1f, false, true);
-        DG.Tweening.Sequence sequence = DG.Tweening.DOTween.Sequence();
+        Sequence sequence = DOTween.Sequence();
         // Squash then stretch by 0.05 around the base scale; with base 1 this goes to (1.05,
         // 0.95), then (0.95, 1.05), then back to 1, over 0.5 s in total.
         sequence.Append(base.transform.DOScale(new Vector3(this.m_sc + 0.05f, this.m_sc - 0.05f, 1f), 0.15f));
@@ -124,6 +124,6 @@ public class LaunchPageManager : MonoBehaviour
         // loads.
         yield return new WaitForSeconds(4.9f);
         Loading.isLaunchLoading = true;
-        Loading loading = Loading.Create2("HomePage");
+        Loading.Create2("HomePage");
     }
 }

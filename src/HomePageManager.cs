@@ -47,7 +47,7 @@ public class HomePageManager : GamePageManager
 
         // Play stays unclickable until ShowAnim has scaled it in, so a tap cannot start loading
         // mid-intro.
-        btnPlay.GetComponent<UnityEngine.UI.Button>().enabled = false;
+        btnPlay.GetComponent<Button>().enabled = false;
 
     }
 
@@ -85,7 +85,7 @@ public class HomePageManager : GamePageManager
         yield return btnPlay.transform.DOScale(Vector3.one * 0.5f, 0.5f).SetEase(Ease.OutBack).WaitForCompletion();
         btnArrow.transform.DOScale(Vector3.one * 2, 0.4f).SetEase(Ease.OutBack);
         btnArrow.transform.DOLocalRotate(Vector3.zero, 0.4f).SetEase(Ease.OutBack);
-        btnPlay.GetComponent<UnityEngine.UI.Button>().enabled = true;
+        btnPlay.GetComponent<Button>().enabled = true;
 
         ShowUI.Play();
     }

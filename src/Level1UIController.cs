@@ -122,7 +122,7 @@ public class Level1UIController : BaseUIController
 		tool2Num++;
 		if (tool2Num < 100)
 		{
-			dirtyFace.GetComponent<SpriteRenderer>().color = new Color(1f, 1f, 1f, 1f - (float)tool2Num / 100f);
+			dirtyFace.GetComponent<SpriteRenderer>().color = new Color(1f, 1f, 1f, 1f - tool2Num / 100f);
 			return;
 		}
 		// Completion waits until the drag has returned; the handler is added on the 100th call

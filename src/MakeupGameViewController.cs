@@ -190,13 +190,13 @@ public class MakeupGameViewController : BaseView {
 			DestroyImmediate (render.GetComponent<Collider2D> ());
 			DestroyImmediate (render.GetComponent<SpriteDrag> ());
 		}
-		Transform go = Instantiate (current) as Transform;
+		Transform go = Instantiate (current);
 		go.parent = eyeContainer;
 		// The negative x scale mirrors the first copy for the other side of the face; both copies
 		// are half size.
 		go.localScale = new Vector3 (-0.5f, 0.5f, 0.5f);
 		go.localPosition = new Vector3 (-2.1f, 0.012f, -0.9f);
-		go = Instantiate (current) as Transform;
+		go = Instantiate (current);
 		go.parent = eyeContainer;
 		go.localScale = Vector3.one * 0.5f;
 		go.localPosition = new Vector3 (0.43f, 0.92f, -0.9f);
@@ -273,7 +273,7 @@ public class MakeupGameViewController : BaseView {
 			DestroyImmediate (render.GetComponent<Collider2D> ());
 			DestroyImmediate (render.GetComponent<SpriteDrag> ());
 		}
-		Transform go = (Transform)Instantiate (current);
+		Transform go = Instantiate (current);
 		go.parent = mouthContainer;
 		go.localScale = Vector3.one;
 		go.localPosition = Vector3.zero;

@@ -34,8 +34,6 @@ public class MakeupPageManager : GamePageManager
     public Transform bigChractor;
 
     public SpriteDrag bag;
-    public MakeupPageManager() {
-    }
 
     void Awake()
     {

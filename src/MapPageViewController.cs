@@ -152,10 +152,6 @@ public class MapPageViewController : MonoBehaviour
         }
         else
         {
-            // min and max are set here but are not used below.
-            int min = Mathf.Min(m_CurrentLv, m_NextLv);
-            int max = Mathf.Max(m_CurrentLv, m_NextLv);
-
             m_PathNodes.Clear();
             if (m_CurrentLv < m_NextLv)
             {
@@ -237,7 +233,7 @@ public class MapPageViewController : MonoBehaviour
         container.DOScale(1.15f, 3).OnComplete(() =>
         {
             Loading.isLaunchLoading = false;
-            Loading nextLoading = Loading.Create(levelName, 1f);
+            Loading.Create(levelName, 1f);
         });
     }
 }

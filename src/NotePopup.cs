@@ -97,7 +97,7 @@ public class NotePopup : BasePopUp
             RectTransform rectTransform = secondContent.GetChild(0) as RectTransform;
             rectTransform.SetParent(base.transform);
             rectTransform.anchoredPosition = new Vector2(2000f, 2000f);
-            rectTransform.gameObject.SetActive(value: false);
+            rectTransform.gameObject.SetActive(false);
         }
     }
 
@@ -156,7 +156,7 @@ public class NotePopup : BasePopUp
         item.transform.localEulerAngles = Vector3.zero;
         item.transform.localPosition = decoration.transform.GetChild(0).localPosition;
         UGUIDrag drag = item.GetComponent<UGUIDrag>();
-        drag.OnDragAction += (Action<UGUIDrag, PointerEventData>)delegate (UGUIDrag dg, PointerEventData ped)
+        drag.OnDragAction += delegate (UGUIDrag dg, PointerEventData ped)
         {
             // While dragging off every UI collider, the sticker's scale wobbles each frame; over a
             // collider it snaps back to 1.
@@ -172,7 +172,7 @@ public class NotePopup : BasePopUp
             }
         };
         // A sticker released off every UI collider shrinks away and is destroyed.
-        drag.OnEndDragAction += (Action<UGUIDrag, PointerEventData>)delegate (UGUIDrag dg, PointerEventData arg2)
+        drag.OnEndDragAction += delegate (UGUIDrag dg, PointerEventData ped)
         {
             Collider2D[] array = Physics2D.OverlapPointAll(dg.dragTarget.transform.position, (1 << LayerMask.NameToLayer("UI")));
             if (array == null || array.Length == 0)

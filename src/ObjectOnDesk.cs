@@ -53,8 +53,7 @@ public class ObjectOnDesk : MonoBehaviour
 		SpriteRenderer[] sprs = GetComponentsInChildren<SpriteRenderer>();
 		if (sprs != null)
 		{
-			SpriteRenderer[] array = sprs;
-			foreach (SpriteRenderer spr in array)
+			foreach (SpriteRenderer spr in sprs)
 			{
 				spr.sortingLayerName = "Default";
 			}

@@ -45,7 +45,7 @@ public class TimetablePopup : BasePopUp
 		tool.drager.releaseAutoBack = false;
 		tool.drager.backEffect = UGUIDrag.DragBackEffect.None;
 		tool.drager.enabled = false;
-		tool.SetDragEnable(enable: false);
+		tool.SetDragEnable(false);
 		AddProgress(tool.currentCollider.transform.position);
 		tool.enabled = false;
 		StartCoroutine(PlayPlaceItemSuccessAnim(tool));
