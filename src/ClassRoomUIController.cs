@@ -115,10 +115,10 @@ public class ClassRoomUIController : BaseUIController
                     ClassRoomPageManager.Instance.quanpingsmallParticle.Play();
                     m_SchoolBag.gameObject.SetActive(false);
                     // Re-enables tool 2 and returns it to the bar so the bag can be opened again.
-                    UGUIDrag component = firstBar.Find("Tool2").GetComponent<UGUIDrag>();
-                    component.enabled = true;
-                    component.dragTarget.gameObject.SetActive(true);
-                    component.BackPosition();
+                    UGUIDrag tool2Drag = firstBar.Find("Tool2").GetComponent<UGUIDrag>();
+                    tool2Drag.enabled = true;
+                    tool2Drag.dragTarget.gameObject.SetActive(true);
+                    tool2Drag.BackPosition();
                 }
             });
         });
@@ -209,13 +209,13 @@ public class ClassRoomUIController : BaseUIController
     /// </summary>
     private void ShowScript(int index, float time)
     {
-        Text component = scripts[index].GetChild(2).GetComponent<Text>();
-        string text = component.text;
-        component.text = string.Empty;
+        Text bubbleText = scripts[index].GetChild(2).GetComponent<Text>();
+        string text = bubbleText.text;
+        bubbleText.text = string.Empty;
         scripts[index].localScale = Vector3.zero;
         scripts[index].gameObject.SetActive(true);
         scripts[index].DOScale(Vector3.one, 0.5f).SetEase(Ease.InOutBack);
-        component.DOText(text, time);
+        bubbleText.DOText(text, time);
     }
 
     /// <summary>

@@ -160,11 +160,11 @@ public class NotePopup : BasePopUp
         {
             // While dragging off every UI collider, the sticker's scale wobbles each frame; over a
             // collider it snaps back to 1.
-            Collider2D[] array = Physics2D.OverlapPointAll(dg.dragTarget.transform.position, (1 << LayerMask.NameToLayer("UI")));
-            if (array == null || array.Length == 0)
+            Collider2D[] hits = Physics2D.OverlapPointAll(dg.dragTarget.transform.position, (1 << LayerMask.NameToLayer("UI")));
+            if (hits == null || hits.Length == 0)
             {
-                float num = Mathf.Sin(Time.frameCount) * 0.1f;
-                dg.dragTarget.transform.localScale = Vector3.one + new Vector3(num, num, 0f);
+                float wobble = Mathf.Sin(Time.frameCount) * 0.1f;
+                dg.dragTarget.transform.localScale = Vector3.one + new Vector3(wobble, wobble, 0f);
             }
             else
             {
@@ -174,8 +174,8 @@ public class NotePopup : BasePopUp
         // A sticker released off every UI collider shrinks away and is destroyed.
         drag.OnEndDragAction += delegate (UGUIDrag dg, PointerEventData ped)
         {
-            Collider2D[] array = Physics2D.OverlapPointAll(dg.dragTarget.transform.position, (1 << LayerMask.NameToLayer("UI")));
-            if (array == null || array.Length == 0)
+            Collider2D[] hits = Physics2D.OverlapPointAll(dg.dragTarget.transform.position, (1 << LayerMask.NameToLayer("UI")));
+            if (hits == null || hits.Length == 0)
             {
                 dg.dragTarget.transform.DOScale(Vector3.zero, 0.5f).SetEase(Ease.InBack).OnComplete(delegate
                 {
